@@ -12,6 +12,8 @@ namespace Snipper
 	/// </summary>
 	public class CNN : INewsProvider, IGui
 	{
+		// Section titles to their category numbers, filled by HttpServer.DownloadArticles.
+		public static Hashtable TopLevelTitles;
 		/// <summary>
 		/// Entries are only ever appended here and nothing clears the list. FormatNewsArticle reads
 		/// entry 0 and ParseHTML returns this same list.

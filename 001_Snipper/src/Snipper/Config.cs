@@ -428,6 +428,112 @@ namespace Snipper
 			}
 		}
 		/// <summary>
+		/// Reads the file SaveConfig writes, each "key=value" line into the field it was written
+		/// from. With no file the fields keep their initial values. The schedule comes back in the
+		/// form it was stored: both times mean twice a day, only the first once a day, else the
+		/// hour interval.
+		/// </summary>
+		public void LoadConfigSettings()
+		{
+			if (!File.Exists(ConfigFile))
+				return;
+
+			bool firstTime=false;
+			bool secondTime=false;
+			StreamReader sr=new StreamReader(ConfigFile);
+			try
+			{
+				string line;
+				while ((line=sr.ReadLine())!=null)
+				{
+					int pos=line.IndexOf('=');
+					if (pos<0)
+						continue;
+					string key=line.Substring(0,pos).Trim();
+					string value=line.Substring(pos+1).Trim();
+					bool flag=(value=="1");
+
+					switch (key)
+					{
+						case Key_UseCNN: UseCNN=flag; break;
+						case Key_DownloadCNNMainPicture: DownloadCNNMainPicture=flag; break;
+						case Key_DownloadCNNTopNews: DownloadCNNTopNews=flag; break;
+						case Key_DownloadCNNUSNews: DownloadCNNUSNews=flag; break;
+						case Key_DownloadCNNWorldNews: DownloadCNNWorldNews=flag; break;
+						case Key_DownloadCNNTechnologyNews: DownloadCNNTechnologyNews=flag; break;
+						case Key_DownloadCNNEntertainmentNews: DownloadCNNEntertainmentNews=flag; break;
+						case Key_DownloadCNNPoliticsNews: DownloadCNNPoliticsNews=flag; break;
+						case Key_DownloadCNNLawNews: DownloadCNNLawNews=flag; break;
+						case Key_DownloadCNNHealthNews: DownloadCNNHealthNews=flag; break;
+						case Key_DownloadCNNScienceNews: DownloadCNNScienceNews=flag; break;
+						case Key_DownloadCNNTravelNews: DownloadCNNTravelNews=flag; break;
+						case Key_DownloadCNNEducationNews: DownloadCNNEducationNews=flag; break;
+						case Key_DownloadCNNSportsNews: DownloadCNNSportsNews=flag; break;
+						case Key_DownloadCNNBusinessNews: DownloadCNNBusinessNews=flag; break;
+
+						case Key_UseMSNBC: UseMSNBC=flag; break;
+						case Key_DownloadMSNBCMainPicture: DownloadMSNBCMainPicture=flag; break;
+						case Key_DownloadMSNBCTopNews: DownloadMSNBCTopNews=flag; break;
+						case Key_DownloadMSNBCBusinessNews: DownloadMSNBCBusinessNews=flag; break;
+						case Key_DownloadMSNBCSportsNews: DownloadMSNBCSportsNews=flag; break;
+						case Key_DownloadMSNBCTechnologyNews: DownloadMSNBCTechnologyNews=flag; break;
+						case Key_DownloadMSNBCEntertainmentNews: DownloadMSNBCEntertainmentNews=flag; break;
+						case Key_DownloadMSNBCHealthNews: DownloadMSNBCHealthNews=flag; break;
+						case Key_DownloadMSNBCTVNews: DownloadMSNBCTVNews=flag; break;
+						case Key_DownloadMSNBCTravelNews: DownloadMSNBCTravelNews=flag; break;
+						case Key_DownloadMSNBCOpinionNews: DownloadMSNBCOpinionNews=flag; break;
+
+						case Key_UseJPost: UseJPost=flag; break;
+						case Key_DownloadJPostMainPicture: DownloadJPostMainPicture=flag; break;
+						case Key_DownloadJPostTopNews: DownloadJPostTopNews=flag; break;
+						case Key_DownloadJPostNationalNews: DownloadJPostNationalNews=flag; break;
+						case Key_DownloadJPostSecurityNews: DownloadJPostSecurityNews=flag; break;
+						case Key_DownloadJPostBusinessNews: DownloadJPostBusinessNews=flag; break;
+						case Key_DownloadJPostWorldNews: DownloadJPostWorldNews=flag; break;
+						case Key_DownloadJPostEntertainmentNews: DownloadJPostEntertainmentNews=flag; break;
+						case Key_DownloadJPostColumnsNews: DownloadJPostColumnsNews=flag; break;
+						case Key_DownloadJPostHealthNews: DownloadJPostHealthNews=flag; break;
+						case Key_DownloadJPostSportsNews: DownloadJPostSportsNews=flag; break;
+						case Key_DownloadJPostFeatureNews: DownloadJPostFeatureNews=flag; break;
+						case Key_DownloadJPostInJerusalem: DownloadJPostInJerusalemNews=flag; break;
+						case Key_DownloadJPostJewishWorld: DownloadJPostJewishWorldNews=flag; break;
+						case Key_DownloadJPostMusic: DownloadJPostMusicNews=flag; break;
+						case Key_DownloadJPostMiddleEast: DownloadJPostMiddleEastNews=flag; break;
+						case Key_DownloadJPostScience: DownloadJPostScienceNews=flag; break;
+
+						case Key_DownloadWeather: DownloadWeather=flag; break;
+						case Key_CNNWeatherCityCode: CNNWeatherCode=value; break;
+
+						case Key_DownloadOffline: DownloadOffline=flag; break;
+						case Key_TimeLastDownloaded:
+							TimeLastDownloaded=DateTime.ParseExact(value,"yyyy MM dd HH mm",System.Globalization.CultureInfo.InvariantCulture);
+							break;
+						case Key_TimeForFirstDownload:
+							TimeForFirstDownload=DateTime.ParseExact(value,"HH:mm",System.Globalization.CultureInfo.InvariantCulture);
+							firstTime=true;
+							break;
+						case Key_TimeForSecondDownload:
+							TimeForSecondDownload=DateTime.ParseExact(value,"HH:mm",System.Globalization.CultureInfo.InvariantCulture);
+							secondTime=true;
+							break;
+						case Key_DownloadTimeInterval:
+							TimeIntervalForDownload=int.Parse(value);
+							break;
+					}
+				}
+			}
+			finally
+			{
+				sr.Close();
+			}
+
+			if (firstTime && secondTime)
+				DownloadTwiceADay=true;
+			else if (firstTime)
+				DownloadOnceADay=true;
+		}
+
+		/// <summary>
 		/// Creates each cache folder on its own, so one failure is reported and the others are
 		/// still tried. CreateDirectory also creates the parent News folder and does nothing if the
 		/// folder already exists.
@@ -532,7 +638,7 @@ namespace Snipper
 		/// <summary>
 		/// Derived from the running assembly's location. If the directory comes back with the
 		/// six-character "file:\" prefix, that prefix is dropped; for example "file:\Program
-		/// Files\Snipper" becomes "\Program Files\Snipper". Any other result is returned unchanged.
+		/// Files\Snipper" becomes "\Program Files\Snipper", and Mono's "file:/dir" becomes "/dir". Any other result is returned unchanged.
 		/// </summary>
 		public static string ApplicationDirectory
 		{
@@ -542,6 +648,11 @@ namespace Snipper
 				if (path.StartsWith(@"file:\"))
 				{
 					path=path.Substring(6);
+				}
+				// Mono gives "file:/dir" for "file:///dir/x.exe".
+				else if (path.StartsWith("file:/"))
+				{
+					path=path.Substring(5);
 				}
 				return path;
 			}

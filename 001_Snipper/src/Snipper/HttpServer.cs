@@ -467,9 +467,9 @@ namespace Snipper
 				if (File.Exists(localFilePathAndName) == false)
 					return articleCount;
 
-				// Each UTF-16 line is "title;id...". Field 0 picks the category and field 1 is
-				// passed on as the docID.
-				StreamReader inFile = new StreamReader(localFilePathAndName, Encoding.Unicode);
+				// Each line is "title;id...", in the UTF-8 that ProcessHTML.AddUrlToUrlFile writes.
+				// Field 0 picks the category and field 1 is passed on as the docID.
+				StreamReader inFile = new StreamReader(localFilePathAndName, Encoding.UTF8);
 
 				while (true)
 				{

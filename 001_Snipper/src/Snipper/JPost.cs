@@ -8,6 +8,8 @@ namespace Snipper
 {
 	public class JPost:INewsProvider, IGui
 	{
+		// Section titles to their category numbers, filled by HttpServer.DownloadArticles.
+		public static Hashtable TopLevelTitles;
 		event OnDataProcessedEvent dataProcessed;
 		public event OnDataProcessedEvent OnDataProcessed 
 		{

@@ -12,6 +12,8 @@ namespace Snipper
 	/// </summary>
 	public class MSNBC : INewsProvider, IGui
 	{
+		// Section titles to their category numbers, filled by HttpServer.DownloadArticles.
+		public static Hashtable TopLevelTitles;
 		#region event OnDataProcessed
 		private OnDataProcessedEvent onDataProcessed;
 

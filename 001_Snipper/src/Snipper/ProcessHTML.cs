@@ -357,8 +357,8 @@ namespace Snipper
 					articleID = ProcessHTML.GetRandomFileName();
 					string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperURLs.dat");
                     StreamWriter sw = new StreamWriter(fileURLs, true);
-					// The readers search for "<<<\r\n", so they rely on WriteLine ending lines
-					// with "\r\n".
+					// The readers search for "<<<\r\n", so lines end with "\r\n" on every host.
+					sw.NewLine = "\r\n";
 					sw.WriteLine(url + ">>>" + articleID + "." + extension + "<<<");
 					sw.Close();
 				}

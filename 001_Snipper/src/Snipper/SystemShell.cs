@@ -11,6 +11,7 @@ namespace Snipper
 	/// Layout passed to ShellExecuteEx. The fifteen four-byte fields add up to the 60 bytes
 	/// assigned to Size, so adding or removing a field means changing that number too.
 	/// </summary>
+	[StructLayout(LayoutKind.Sequential)]
 	class CEProcess
 	{
 		public uint Size;

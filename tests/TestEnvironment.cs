@@ -1,0 +1,46 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Snipper.Tests
+{
+	/// <summary>
+	/// Points the device's "My Documents" value at a fresh folder of the tests' own, and starts
+	/// each test with no settings file, so each test sees the program as newly installed.
+	/// </summary>
+	public abstract class TestEnvironment : IDisposable
+	{
+		protected readonly string Documents;
+
+		protected TestEnvironment()
+		{
+			Documents = Path.Combine(Path.GetTempPath(), "SnipperTests", Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(Documents);
+			using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Explorer\Shell Folders"))
+				key.SetValue("My Documents", Documents);
+			File.Delete(Config.ConfigFile);
+			Config.InitializeSystem();
+		}
+
+		public virtual void Dispose()
+		{
+			File.Delete(Config.ConfigFile);
+		}
+
+		/// <summary>Calls a private member of the program, as its own menus and threads do.</summary>
+		protected static object Call(object target, string method, params object[] args)
+		{
+			try
+			{
+				return target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				throw e.InnerException;
+			}
+		}
+	}
+}
