@@ -9,18 +9,22 @@ namespace Snipper.Tests
 {
 	/// <summary>
 	/// Points the device's "My Documents" value at a fresh folder of the tests' own, and starts
-	/// each test with no settings file, so each test sees the program as newly installed.
+	/// each test with no settings file, so each test sees the program as newly installed; the stored folder comes back afterwards.
 	/// </summary>
 	public abstract class TestEnvironment : IDisposable
 	{
 		protected readonly string Documents;
+		private readonly object storedDocuments;
 
 		protected TestEnvironment()
 		{
 			Documents = Path.Combine(Path.GetTempPath(), "SnipperTests", Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(Documents);
 			using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Explorer\Shell Folders"))
+			{
+				storedDocuments = key.GetValue("My Documents");
 				key.SetValue("My Documents", Documents);
+			}
 			File.Delete(Config.ConfigFile);
 			Config.InitializeSystem();
 		}
@@ -28,6 +32,9 @@ namespace Snipper.Tests
 		public virtual void Dispose()
 		{
 			File.Delete(Config.ConfigFile);
+			if (storedDocuments != null)
+				using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Explorer\Shell Folders"))
+					key.SetValue("My Documents", storedDocuments);
 		}
 
 		/// <summary>Calls a private member of the program, as its own menus and threads do.</summary>
