@@ -437,7 +437,7 @@ namespace Snipper
 			if (Config.DeleteCNNCache() == true)
 				MessageBox.Show("CNN cache successfully deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 			else
-				MessageBox.Show("One or more files in the CNN cache could not be deleted deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the CNN cache could not be deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 
     }
 

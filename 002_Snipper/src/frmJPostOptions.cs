@@ -470,7 +470,7 @@ namespace Snipper
 			}
 			else
 			{
-				MessageBox.Show("One or more files in the JPost cache could not be deleted deleted.", 
+				MessageBox.Show("One or more files in the JPost cache could not be deleted.", 
 					"Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 		}

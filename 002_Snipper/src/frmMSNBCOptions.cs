@@ -388,7 +388,7 @@ namespace Snipper
 			}
 			else
 			{
-				MessageBox.Show("One or more files in the MSNBC cache could not be deleted deleted.","Snipper",MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the MSNBC cache could not be deleted.","Snipper",MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1);
 			}		
 		
 		}

@@ -71,6 +71,9 @@ namespace Snipper
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
+			// Set before the window exists: changing it later remakes the window, which under
+			// Mono shows it again and runs Load a second time.
+			ShowInTaskbar = !(System.Environment.GetCommandLineArgs().Length > 1 && System.Environment.GetCommandLineArgs()[1].ToLower() == "/h");
 		}
 
 		/// <summary>
@@ -686,12 +689,12 @@ namespace Snipper
 				string[] args = System.Environment.GetCommandLineArgs();
 				if (args.Length > 1)
 				{
-					// "/h" is matched without regard to case and starts the form hidden and out of
-					// the taskbar.
+					// "/h" is matched without regard to case and starts the form hidden (the
+					// constructor keeps it out of the taskbar). Load runs before the form is shown,
+					// so the form is hidden once it is.
 					if (args[1].ToLower() == "/h")
 					{
-						this.ShowInTaskbar = false;
-						this.Visible = false;
+						this.BeginInvoke(new MethodInvoker(this.Hide));
 					}
 				}
 
@@ -871,8 +874,8 @@ namespace Snipper
 								if (DateTime.Now.TimeOfDay.TotalHours >= config.TimeForSecondDownload.TimeOfDay.TotalHours
 										&& DateTime.Now.TimeOfDay.TotalHours < 24)
 								{
-									// See if we downloaded already today
-									if (config.TimeLastDownloaded.TimeOfDay.TotalHours < config.TimeForSecondDownload.TimeOfDay.TotalHours) 
+									// See if we downloaded since the second time today
+									if (config.TimeLastDownloaded < DateTime.Today + config.TimeForSecondDownload.TimeOfDay) 
 									{
 										downloadThisTime = true;
 									}
@@ -894,7 +897,8 @@ namespace Snipper
 						{
 							silentDownload = true;
 							downloadArticles = true;
-							DownloadNews();
+							// Run on the window's thread, which owns the progress bar and menus.
+							Invoke(new MethodInvoker(DownloadNews));
 
 							// Save the last time we downloaded the news
 							config.LoadConfigSettings();
@@ -1376,6 +1380,7 @@ namespace Snipper
 				string newsFile = "";
 				silentDownload = false;
 				GetJPostFrontPage(ref newsFile);
+				PromptToRefreshBrowser();
 				mnuShowJPost_Click(null, null);
 			}
 			catch (System.Exception err)

@@ -822,7 +822,7 @@ namespace Snipper
 						return;
 
 					// Get the attribute value end.
-					indexAttributeEnd = (newsSection.HTML.ToLower()).IndexOf("\"", indexAttribute + 8);
+					indexAttributeEnd = (newsSection.HTML.ToLower()).IndexOf("\"", indexAttribute + attribute.Length + 3);
 
 					// Remove the attribute.
 					newsSection.HTML = newsSection.HTML.Remove(indexAttribute, indexAttributeEnd - indexAttribute + 1);

@@ -640,7 +640,7 @@ namespace Snipper
 									download = workingConfig.DownloadJPostScienceNews;
 									break;
 								case 17:
-									download = workingConfig.DownloadJPostSportsNews;
+									download = workingConfig.DownloadJPostFeatureNews;
 									break;
 							}
 							break;

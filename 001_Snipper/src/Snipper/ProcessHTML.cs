@@ -556,8 +556,8 @@ namespace Snipper
 					else
 						return "";
 				}
-				// Adds 5, the length of "</td>".
-				return html.Substring(startPos, cellEnd - startPos + 5);
+				// Adds the length of "</td>" or "</div>".
+				return html.Substring(startPos, cellEnd - startPos + (sectionElement == HtmlElements.TD ? 5 : 6));
 			}
 			catch(Exception e)
 			{
