@@ -47,29 +47,14 @@ namespace Snipper.Tests
 		public void TheArticleServerAnswersAHeadlineLinkWithItsFormattedArticle()
 		{
 			var link = (string)Call(new CNN(), "GetCNNPrintURL", ProcessHTML.DocumentTypes.Article, "/2004/US/03/05/school.levy/index.html", "");
-			var form = new frmSnipper();
-			form.Show();
-			try
-			{
-				var request = (HttpWebRequest)WebRequest.Create(link);
-				request.AllowAutoRedirect = false;
-				using (var response = (HttpWebResponse)request.GetResponse())
-				{
-					Assert.Equal(HttpStatusCode.MovedPermanently, response.StatusCode);
-					var file = Path.Combine(Config.CNNNewsDirectory, link.Substring(link.IndexOf("id=") + 3) + ".htm");
-					Assert.Equal("file://" + file, response.Headers["Location"]);
-					var article = File.ReadAllText(file);
-					Assert.Contains("<h1>Voters back school levy in close count</h1>", article);
-					Assert.Contains("the county board said Friday after a recount.", article);
-					Assert.Contains("<img border=\"0\" src=\"CNN.jpg\"", article);
-					Assert.DoesNotContain("Find this article at", article);
-					Assert.Contains("county board said Friday", File.ReadAllText(Path.ChangeExtension(file, null) + "_original.htm"));
-				}
-			}
-			finally
-			{
-				form.Close();
-			}
+			var file = Path.Combine(Config.CNNNewsDirectory, link.Substring(link.IndexOf("id=") + 3) + ".htm");
+			Assert.Equal("file://" + file, ArticleLocation(link));
+			var article = File.ReadAllText(file);
+			Assert.Contains("<h1>Voters back school levy in close count</h1>", article);
+			Assert.Contains("the county board said Friday after a recount.", article);
+			Assert.Contains("<img border=\"0\" src=\"CNN.jpg\"", article);
+			Assert.DoesNotContain("Find this article at", article);
+			Assert.Contains("county board said Friday", File.ReadAllText(Path.ChangeExtension(file, null) + "_original.htm"));
 		}
 	}
 }

@@ -46,31 +46,16 @@ namespace Snipper.Tests
 		public void TheArticleServerAnswersAHeadlineLinkWithItsFormattedArticle()
 		{
 			var link = (string)Call(new JPost(), "GetJPostPrintURL", ProcessHTML.DocumentTypes.Article, "/servlet/Satellite?pagename=JPost/JPArticle/ShowFull&cid=1067300000122", "");
-			var form = new frmSnipper();
-			form.Show();
-			try
-			{
-				var request = (HttpWebRequest)WebRequest.Create(link);
-				request.AllowAutoRedirect = false;
-				using (var response = (HttpWebResponse)request.GetResponse())
-				{
-					Assert.Equal(HttpStatusCode.MovedPermanently, response.StatusCode);
-					var file = Path.Combine(Config.JPostNewsDirectory, link.Substring(link.IndexOf("id=") + 3) + ".htm");
-					Assert.Equal("file://" + file, response.Headers["Location"]);
-					var article = File.ReadAllText(file);
-					Assert.Contains("<P CLASS=\"printer_headline\"><h3 align=\"center\"><b><font color=\"#0000FF\">Allenby crossing extends its opening hours</b></h3></P>", article);
-					Assert.Contains("until midnight on weekdays", article);
-					Assert.DoesNotContain("<IMG", article);
-					Assert.DoesNotContain("printer_footer", article);
-					var original = File.ReadAllText(Path.ChangeExtension(file, null) + "_original.htm");
-					Assert.Contains("until midnight on weekdays", original);
-					Assert.DoesNotContain("<SCRIPT", original);
-				}
-			}
-			finally
-			{
-				form.Close();
-			}
+			var file = Path.Combine(Config.JPostNewsDirectory, link.Substring(link.IndexOf("id=") + 3) + ".htm");
+			Assert.Equal("file://" + file, ArticleLocation(link));
+			var article = File.ReadAllText(file);
+			Assert.Contains("<P CLASS=\"printer_headline\"><h3 align=\"center\"><b><font color=\"#0000FF\">Allenby crossing extends its opening hours</b></h3></P>", article);
+			Assert.Contains("until midnight on weekdays", article);
+			Assert.DoesNotContain("<IMG", article);
+			Assert.DoesNotContain("printer_footer", article);
+			var original = File.ReadAllText(Path.ChangeExtension(file, null) + "_original.htm");
+			Assert.Contains("until midnight on weekdays", original);
+			Assert.DoesNotContain("<SCRIPT", original);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Reflection;
 using Xunit;
 
@@ -35,6 +36,30 @@ namespace Snipper.Tests
 			if (storedDocuments != null)
 				using (var key = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(@"Explorer\Shell Folders"))
 					key.SetValue("My Documents", storedDocuments);
+		}
+
+		/// <summary>
+		/// Starts the main window, as the program starts, and follows an article link as a browser
+		/// does; returns the Location of the server's 301 answer.
+		/// </summary>
+		protected static string ArticleLocation(string link)
+		{
+			var form = new frmSnipper();
+			form.Show();
+			try
+			{
+				var request = (HttpWebRequest)WebRequest.Create(link);
+				request.AllowAutoRedirect = false;
+				using (var response = (HttpWebResponse)request.GetResponse())
+				{
+					Assert.Equal(HttpStatusCode.MovedPermanently, response.StatusCode);
+					return response.Headers["Location"];
+				}
+			}
+			finally
+			{
+				form.Close();
+			}
 		}
 
 		/// <summary>Calls a private member of the program, as its own menus and threads do.</summary>
