@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -96,7 +95,7 @@ namespace Snipper.Tests
 			new Config { UseCNN = false, UseJPost = false, DownloadWeather = false }.SaveConfig();
 			var form = new frmSnipper();
 			// Without the closing message and the shell, as the scheduled download runs it.
-			form.GetType().GetField("silentDownload", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(form, true);
+			Set(form, "silentDownload", true);
 			Call(form, "DownloadNews");
 			Assert.False(File.Exists(Path.Combine(Documents, "News", "CNN", "cnn.htm")));
 			Assert.True(File.Exists(Path.Combine(Documents, "News", "MSNBC", "msnbc.htm")));

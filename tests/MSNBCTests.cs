@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.IO;
-using System.Net.Sockets;
-using System.Text;
 using System.Text.RegularExpressions;
 using Xunit;
 
@@ -65,12 +63,7 @@ namespace Snipper.Tests
 			{
 				GetMSNBC(form, out var ids);
 				id = ids["State reopens bridge after repairs finish early"];
-				using (var client = new TcpClient("127.0.0.1", HttpServer.HttpServerPort))
-				{
-					byte[] request = Encoding.ASCII.GetBytes("GET /np=MSNBC&doctype=a&id=" + id + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
-					client.GetStream().Write(request, 0, request.Length);
-					answer = new StreamReader(client.GetStream(), Encoding.ASCII).ReadToEnd();
-				}
+				answer = Get("np=MSNBC&doctype=a&id=" + id);
 			}
 			finally
 			{

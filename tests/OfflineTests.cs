@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Reflection;
 using System.Threading;
@@ -16,11 +15,6 @@ namespace Snipper.Tests
 		private static T Field<T>(object target, string name)
 		{
 			return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-		}
-
-		private static void Set(object target, string name, object value)
-		{
-			target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		private static Config Stored()
@@ -110,18 +104,6 @@ namespace Snipper.Tests
 			foreach (var a in articles)
 				foreach (var file in new[] { a[1] + ".htm", a[1] + "_original.htm" })
 					Assert.True(File.Exists(Path.Combine(news, file)) == (a[0] != "U.S."), a[0] + " " + file);
-		}
-
-		/// <summary>The article server's answer to a browser's GET of http://127.0.0.1:59500/ + path.</summary>
-		private static string Get(string path)
-		{
-			using (var client = new TcpClient("127.0.0.1", HttpServer.HttpServerPort))
-			using (var stream = client.GetStream())
-			{
-				var request = System.Text.Encoding.ASCII.GetBytes("GET /" + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
-				stream.Write(request, 0, request.Length);
-				return new StreamReader(stream).ReadToEnd();
-			}
 		}
 
 		/// <summary>Starts the article server as frmSnipper_Load does.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
-using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Reflection;
 using Xunit;
 
@@ -38,6 +39,18 @@ namespace Snipper.Tests
 					key.SetValue("My Documents", storedDocuments);
 		}
 
+		/// <summary>The article server's answer to a browser's GET of http://127.0.0.1:59500/ + path.</summary>
+		protected static string Get(string path)
+		{
+			using (var client = new TcpClient("127.0.0.1", HttpServer.HttpServerPort))
+			using (var stream = client.GetStream())
+			{
+				var request = System.Text.Encoding.ASCII.GetBytes("GET /" + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
+				stream.Write(request, 0, request.Length);
+				return new StreamReader(stream).ReadToEnd();
+			}
+		}
+
 		/// <summary>
 		/// Starts the main window, as the program starts, and follows an article link as a browser
 		/// does; returns the Location of the server's 301 answer.
@@ -48,18 +61,20 @@ namespace Snipper.Tests
 			form.Show();
 			try
 			{
-				var request = (HttpWebRequest)WebRequest.Create(link);
-				request.AllowAutoRedirect = false;
-				using (var response = (HttpWebResponse)request.GetResponse())
-				{
-					Assert.Equal(HttpStatusCode.MovedPermanently, response.StatusCode);
-					return response.Headers["Location"];
-				}
+				var answer = Get(link.Substring(link.IndexOf("/np=") + 1));
+				Assert.StartsWith("HTTP/1.1 301 Moved Permanently\r\n", answer);
+				return Regex.Match(answer, "Location: (.*)\r\n").Groups[1].Value;
 			}
 			finally
 			{
 				form.Close();
 			}
+		}
+
+		/// <summary>Sets a private field of the program, as its own menus and threads do.</summary>
+		protected static void Set(object target, string field, object value)
+		{
+			target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 		}
 
 		/// <summary>Calls a private member of the program, as its own menus and threads do.</summary>
