@@ -57,5 +57,35 @@ namespace Snipper.Tests
 			Assert.Contains("until midnight on weekdays", original);
 			Assert.DoesNotContain("<SCRIPT", original);
 		}
+
+		[Fact]
+		public void OneJPostBuildsTheFrontPageTwiceAndFormatsEachArticleFromItsOwnPage()
+		{
+			var jpost = new JPost();
+			var parser = new ProcessHTML(ProcessHTML.NewsProviders.JPost);
+			jpost.OnDataProcessed += () => { };
+			parser.OnDataProcessed += () => { };
+			jpost.GetFrontPage(parser, false);
+			var links = Regex.Matches(File.ReadAllText(Config.JPostFrontPageFile), Link).Count;
+			jpost.GetFrontPage(parser, false);
+			Assert.Equal(links, Regex.Matches(File.ReadAllText(Config.JPostFrontPageFile), Link).Count);
+			foreach (var cid in new[] { "1067300000111", "1067300000122" })
+			{
+				var page = new WebClient().DownloadString("http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/Printer&cid=" + cid);
+				var file = Path.Combine(Config.JPostNewsDirectory, cid + ".htm");
+				jpost.FormatNewsArticle(page, file, ProcessHTML.NewsProviders.JPost, cid);
+				Assert.Contains(Regex.Match(page, "printer_headline\">([^<]+)").Groups[1].Value, File.ReadAllText(file));
+			}
+		}
+
+		[Fact]
+		public void ASectionIsFoundInAnyCaseAndANameOutsideEveryBlockIsPassedOver()
+		{
+			const string block = "<!--omkt--><TABLE><TR><TD CLASS=\"sectionHead\">National</TD></TR><TR><TD>Rail link to Eilat</TD></TR></TABLE><!--/omkt-->";
+			Assert.Contains("Rail link to Eilat", (string)Call(new JPost(), "GetSection", block, "NATIONAL"));
+			var section = System.Threading.Tasks.Task.Run(() => (string)Call(new JPost(), "GetSection", block + "<P><A HREF=\"/national\">National</A></P>", "NATIONAL"));
+			Assert.True(section.Wait(5000), "GetSection did not end");
+			Assert.Contains("Rail link to Eilat", section.Result);
+		}
 	}
 }

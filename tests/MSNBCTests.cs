@@ -80,5 +80,25 @@ namespace Snipper.Tests
 			Assert.DoesNotContain("<script", article);
 			Assert.DoesNotContain("<img", original);
 		}
+
+		[Fact]
+		public void OneMSNBCBuildsTheFrontPageTwiceAndFormatsEachArticleFromItsOwnPage()
+		{
+			var msnbc = new MSNBC();
+			var parser = new ProcessHTML(ProcessHTML.NewsProviders.MSNBC);
+			msnbc.OnDataProcessed += () => { };
+			parser.OnDataProcessed += () => { };
+			msnbc.GetFrontPage(parser, false);
+			int links = Regex.Matches(File.ReadAllText(Config.MSNBCFrontPageFile), "np=MSNBC&doctype=a&id=").Count;
+			msnbc.GetFrontPage(parser, false);
+			Assert.Equal(links, Regex.Matches(File.ReadAllText(Config.MSNBCFrontPageFile), "np=MSNBC&doctype=a&id=").Count);
+			foreach (string id in new[] { "5100201", "5100302" })
+			{
+				string page = new System.Net.WebClient().DownloadString("http://www.msnbc.msn.com/id/" + id + "/print/1/displaymode/1098/");
+				string file = Path.Combine(Config.MSNBCNewsDirectory, id + ".htm");
+				msnbc.FormatNewsArticle(page, file, ProcessHTML.NewsProviders.MSNBC, id);
+				Assert.Contains(Regex.Match(page, "<h1>[^<]+</h1>").Value, File.ReadAllText(file));
+			}
+		}
 	}
 }

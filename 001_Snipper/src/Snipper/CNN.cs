@@ -15,8 +15,8 @@ namespace Snipper
 		// Section titles to their category numbers, filled by HttpServer.DownloadArticles.
 		public static Hashtable TopLevelTitles;
 		/// <summary>
-		/// Entries are only ever appended here and nothing clears the list. FormatNewsArticle reads
-		/// entry 0 and ParseHTML returns this same list.
+		/// ParseHTML and FormatNewsArticle clear the list before filling it, so FormatNewsArticle
+		/// reads its own article at entry 0 and ParseHTML returns this same list.
 		/// </summary>
 		private ArrayList newsSections = new ArrayList();
 		private bool downloadArticles = false;
@@ -69,8 +69,8 @@ namespace Snipper
 
 		/// <summary>
 		/// Writes two files in the same directory. The article with graphics stripped goes to file,
-		/// and UnformattedArticle goes to a sibling "_original" file. Errors are swallowed, so
-		/// either file may be missing.
+		/// and UnformattedArticle goes to a sibling "_original" file. An error reaches the caller,
+		/// and either file may then be missing.
 		/// </summary>
 		public void FormatNewsArticle(string originalHtml, string file, ProcessHTML.NewsProviders newsProviderType,string docID)
 		{
@@ -81,6 +81,7 @@ namespace Snipper
 				parser = new ProcessHTML(ProcessHTML.NewsProviders.CNN);
 
 				// Extract the article from the original HTML.
+				newsSections.Clear();
 				ExtractArticleFromClickabilityFormat(originalHtml);
 				
 				// Format the article.
@@ -106,6 +107,7 @@ namespace Snipper
 			catch (Exception error)
 			{
 				string msg = error.Message;
+				throw;
 			}
 		}
 
@@ -261,7 +263,7 @@ namespace Snipper
 
 		#region GetFrontPage
 		/// <summary>
-		/// Returns the stored front page path, or "" on cancel or on any error. With
+		/// Returns the stored front page path, or "" on cancel; an error reaches the caller. With
 		/// downloadArticles set, the call blocks until the server finishes the article downloads.
 		/// </summary>
 		public string GetFrontPage(ProcessHTML parser, bool downloadArticles)
@@ -329,13 +331,13 @@ namespace Snipper
 				catch (Exception error)
 				{
 					string msg = error.Message;
-					return "";
+					throw;
 				}
 			}
 			catch (Exception error)
 			{
 				string msg = (error.Message);
-				return "";
+				throw;
 			}
 		}
 		#endregion GetFrontPage
@@ -364,7 +366,7 @@ namespace Snipper
 		#region CreateHTMLHeadlines
 		/// <summary>
 		/// Each section becomes one table row followed by a spacer row. Any exception here,
-		/// including a missing OnDataProcessed subscriber, ends up as "" from GetFrontPage.
+		/// including a missing OnDataProcessed subscriber, reaches GetFrontPage's caller.
 		/// </summary>
 		private string CreateHTMLHeadlines(ArrayList newsSections, string title)
 		{
@@ -468,6 +470,7 @@ namespace Snipper
 		public ArrayList ParseHTML(string html)
 		{
 			NewsSection newsSection = new NewsSection();
+			newsSections.Clear();
 			html = RemoveRadioVideoSection(html);
 
 			// Get the Top news section.
@@ -969,7 +972,7 @@ namespace Snipper
 					"http://cnn.worldnews.printthis.clickability.com/pt/printThis?" +
 					"clickMap=printThis" +
 					"&fb=Y" +
-					"&url=" + normalURL + 
+					"&url=" + normalURL.Replace("&", "%26") + 
 					"&title=CNN" +
 					"&random=12345678" +
 					"&partnerID=YOUR_PARTNER_ID" +

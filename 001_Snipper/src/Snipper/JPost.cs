@@ -52,8 +52,8 @@ namespace Snipper
 
 
 		/// <summary>
-		/// Writes the unformatted copy first, then the formatted page. Any failure is swallowed,
-		/// and files after the failing step are not written.
+		/// Writes the unformatted copy first, then the formatted page. Any failure reaches the
+		/// caller, and files after the failing step are not written.
 		/// </summary>
 		public void FormatNewsArticle(string originalHtml, string file, ProcessHTML.NewsProviders newsProviderType, string docID)
 		{
@@ -63,10 +63,11 @@ namespace Snipper
 			{
 				parser = new ProcessHTML(ProcessHTML.NewsProviders.JPost);
 
+				newsSections.Clear();
 				ExtractArticleFromPrintVersion(originalHtml);
 
-				// ExtractArticleFromPrintVersion adds to the shared list in its finally block, so
-				// the list holds at least one entry here.
+				// ExtractArticleFromPrintVersion adds to the cleared list in its finally block, so
+				// the list holds this article's entry alone here.
 				NewsSection newsSection = (NewsSection) newsSections[0];
 
 				// An empty link leaves the original and reload links out of the unformatted copy.
@@ -84,6 +85,7 @@ namespace Snipper
 			catch(Exception exc)
 			{
 				string msg = exc.Message;
+				throw;
 			}
 		}
 
@@ -206,20 +208,20 @@ namespace Snipper
 						httpServer.DownloadArticles(ProcessHTML.NewsProviders.JPost, false);
 					}
 
-					// Callers get the headline file path, or an empty string on cancel or any
-					// failure.
+					// Callers get the headline file path, or an empty string on cancel; a failure
+					// reaches them.
 					return htmlFile;
 				}
 				catch(Exception exc)
 				{
 					string msg = exc.Message;
-					return "";
+					throw;
 				}
 			}
 			catch(Exception exc)
 			{
 				string msg = exc.Message;
-				return "";
+				throw;
 			}
 		}
 		
@@ -286,6 +288,7 @@ namespace Snipper
 		public ArrayList ParseHTML(string html)
 		{
 			NewsSection newsSection = new NewsSection();
+			newsSections.Clear();
 			Config config = new Config();
 			config.LoadConfigSettings();
 
@@ -509,6 +512,13 @@ namespace Snipper
 					omktEnd = htmlSmall.IndexOf("<!--/omkt-->", omktStart);
 					if (omktEnd < 0) break;
 
+					// A name past the block's end lies outside every block and is passed over.
+					if (omktEnd < sectionNameStart)
+					{
+						startSearch = sectionNameStart + 1;
+						continue;
+					}
+
 
 					// Later matches of the same name add only the first table after the name, not
 					// the whole block.
@@ -571,9 +581,9 @@ namespace Snipper
 				{
 					// delete image and complete table cell after the section name
 
-					int sectionNamePos = html.IndexOf(">" + sectionName);
-					// This name search is case-sensitive. If it fails, IndexOf gets a start of -1
-					// and throws, and the method returns an empty string.
+					int sectionNamePos = html.ToLower().IndexOf(">" + sectionName.ToLower());
+					// The name is matched in any case, as GetSection matched it. If it fails,
+					// IndexOf gets a start of -1 and throws, and the method returns an empty string.
 					int imgPos = html.ToLower().IndexOf("<img ", sectionNamePos);
 					int tablePos, s;
 			
@@ -637,7 +647,7 @@ namespace Snipper
 					// fire event
 					dataProcessed();
 		
-					pos = tagEnd + 1;
+					pos = tagStart + 1;
 				}
 			}
 			catch(Exception exc)

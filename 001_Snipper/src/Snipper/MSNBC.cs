@@ -97,6 +97,7 @@ namespace Snipper
 				string html = Encoding.UTF8.GetString(buffer, 0, buffer.Length);
 
 				parser = new ProcessHTML(ProcessHTML.NewsProviders.MSNBC);
+				newsSections.Clear();
 				ExtractArticleFromPrintVersion(html);
 
 				//
@@ -130,6 +131,7 @@ namespace Snipper
 			catch (System.Exception exc)
 			{
 				string s = exc.Message;
+				throw;
 			}
 		}
 		#endregion
@@ -274,7 +276,7 @@ namespace Snipper
 			catch (System.Exception exc)
 			{
 				string s = exc.Message;
-				return "";
+				throw;
 			}
 		}
 		#endregion
@@ -352,6 +354,7 @@ namespace Snipper
 		public ArrayList ParseHTML(string html)
 		{
 			NewsSection newsSection = new NewsSection();
+			newsSections.Clear();
 
             Config obj7 = new Config();
             obj7.LoadConfigSettings();
@@ -644,7 +647,7 @@ namespace Snipper
 					+ mapTag 
 					+ imgTag 
 					+ html.Substring(indexImg, indexImgOver - indexImg + 1)
-					+ "</tr></td></table>\r\n";
+					+ "</td></tr></table>\r\n";
 
 				return html;
 			}
@@ -883,7 +886,7 @@ namespace Snipper
 
 					onDataProcessed();
 					// Moves past this tag, so tags without the attribute are not revisited.
-					posStart = indexEndTag + 1;
+					posStart = indexStartTag + 1;
 
 				}
 
