@@ -70,6 +70,13 @@ namespace Snipper.Tests
 		}
 
 		[Fact]
+		public void WithNoShellFoldersKeyTheDocumentsFolderIsEmpty()
+		{
+			Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(@"Explorer\Shell Folders");
+			Assert.Equal("", Snipper.Environment.DocumentsFolder);
+		}
+
+		[Fact]
 		public void TheScheduleIsNotStoredWhileOfflineDownloadIsOff()
 		{
 			var saved = new Config { DownloadOffline = false };

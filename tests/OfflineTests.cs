@@ -106,6 +106,16 @@ namespace Snipper.Tests
 					Assert.True(File.Exists(Path.Combine(news, file)) == (a[0] != "U.S."), a[0] + " " + file);
 		}
 
+		[Fact]
+		public void ABatchLeavesTheArticleListClosed()
+		{
+			File.WriteAllText(Config.CNNArticlesFile, "U.S.;1\r\n");
+			Assert.Equal(1, new HttpServer().DownloadArticles(ProcessHTML.NewsProviders.CNN, true));
+			using (File.Open(Config.CNNArticlesFile, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+			{
+			}
+		}
+
 		/// <summary>Starts the article server as frmSnipper_Load does.</summary>
 		private static HttpServer StartServer()
 		{

@@ -337,6 +337,7 @@ namespace Snipper
 		/// </summary>
 		public void SaveConfig()
 		{
+			StreamWriter sw=null;
 			try
 			{
 				if (File.Exists(ConfigFile))
@@ -344,7 +345,7 @@ namespace Snipper
 					File.Delete(ConfigFile);
 				}
 
-				StreamWriter sw=new StreamWriter(ConfigFile);
+				sw=new StreamWriter(ConfigFile);
 				sw.WriteLine(Key_UseCNN+"="+(this.UseCNN?"1":"0"));
 				sw.WriteLine(Key_DownloadCNNMainPicture+"="+(this.DownloadCNNMainPicture?"1":"0"));
 				sw.WriteLine(Key_DownloadCNNTopNews+"="+(this.DownloadCNNTopNews?"1":"0"));
@@ -425,6 +426,11 @@ namespace Snipper
 			catch(Exception e)
 			{
 				throw e;
+			}
+			finally
+			{
+				if (sw!=null)
+					sw.Close();
 			}
 		}
 		/// <summary>

@@ -24,7 +24,8 @@ namespace Snipper
 				}
 			
 				// Close the registry key handle.
-				shellFoldersRegKey.Close();
+				if (shellFoldersRegKey != null)
+					shellFoldersRegKey.Close();
 
 				return documentsFolder;
 			}

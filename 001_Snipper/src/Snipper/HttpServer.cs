@@ -165,6 +165,7 @@ namespace Snipper
 			catch (Exception e)
 			{
 				string str = e.Message;
+				localFile = "";
 			}
 		}
 
@@ -172,6 +173,7 @@ namespace Snipper
 		{
 			StringBuilder pageData = new StringBuilder("");
 			byte[] buffer = new byte[10000];
+			WebResponse webResponse = null;
 			
 			try
 			{
@@ -179,7 +181,7 @@ namespace Snipper
 				int bytesToRead;
 
 				WebRequest webRequest = WebRequest.Create(url);
-				WebResponse webResponse = webRequest.GetResponse();
+				webResponse = webRequest.GetResponse();
 				Stream inStream = webResponse.GetResponseStream();
 				
 				bytesToRead = buffer.Length;
@@ -196,6 +198,12 @@ namespace Snipper
 			catch (Exception e)
 			{
 				throw e;
+			}
+			finally
+			{
+				// Closing the response closes its stream too.
+				if (webResponse != null)
+					webResponse.Close();
 			}
 		}
 
@@ -239,6 +247,8 @@ namespace Snipper
 
 			while (true)
 			{
+				Socket socket = null;
+
 				try
 				{
 					if (terminateServer)
@@ -251,7 +261,7 @@ namespace Snipper
 
 					Application.DoEvents();
 
-					Socket socket = httpServer.AcceptSocket();
+					socket = httpServer.AcceptSocket();
 					
 					// Checked again because Stop can wake AcceptSocket.
 					if (terminateServer)
@@ -333,6 +343,11 @@ namespace Snipper
 				catch (Exception e)
 				{
 					string s = e.Message;
+				}
+				finally
+				{
+					if (socket != null)
+						socket.Close();
 				}
 			}
 		}
@@ -443,6 +458,7 @@ namespace Snipper
 			bool download;
 
 			Config workingConfig;
+			StreamReader inFile = null;
 
 			try
 			{
@@ -469,7 +485,7 @@ namespace Snipper
 
 				// Each line is "title;id...", in the UTF-8 that ProcessHTML.AddUrlToUrlFile writes.
 				// Field 0 picks the category and field 1 is passed on as the docID.
-				StreamReader inFile = new StreamReader(localFilePathAndName, Encoding.UTF8);
+				inFile = new StreamReader(localFilePathAndName, Encoding.UTF8);
 
 				while (true)
 				{
@@ -489,6 +505,10 @@ namespace Snipper
 					
 					tok = line.Split(';');
 				
+					// A line without its id field is skipped, so it cannot end the batch.
+					if (tok.Length < 2)
+						continue;
+
 					ltok = tok[0];
 				
 					download = false;
@@ -657,9 +677,8 @@ namespace Snipper
 							url = tok[1];
 
 							DownloadArticle(newsProviderType, "", url);
-							// The event is raised without a null check, so a handler must be
-							// subscribed before a real batch run.
-							onArticleDownloadEvent(0, false);
+							if (onArticleDownloadEvent != null)
+								onArticleDownloadEvent(0, false);
 						}
 					}
 				}
@@ -671,6 +690,11 @@ namespace Snipper
 				string s = e.Message;
 
 				return articleCount;
+			}
+			finally
+			{
+				if (inFile != null)
+					inFile.Close();
 			}
 		}
 

@@ -446,7 +446,8 @@ namespace Snipper
 					// Only the address changes; ` src="` and the closing quote stay in place.
 					newsSection.HTML = newsSection.HTML.Substring(0,srcLoc + 6) + fileLocation + newsSection.HTML.Substring(endLoc);
 					startPos = imgLoc + 1;
-					onDataProcessed();
+					if(onDataProcessed != null)
+						onDataProcessed();
 				}
 			}
 			catch(Exception e)
@@ -550,7 +551,8 @@ namespace Snipper
 						{
 							cellEnd++;
 							cellStart = cellEnd;
-							onDataProcessed();
+							if(onDataProcessed != null)
+								onDataProcessed();
 						}
 					}
 					else

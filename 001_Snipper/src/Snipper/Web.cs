@@ -137,10 +137,9 @@ namespace Snipper
 							// Layout is status line, headers, blank line, body. GetURLContent and
 							// GetPicture split on the first blank line.
 							httpData = eld+sbHeaders.ToString()+"\r\n"+content ;
-							contentType = headers["content-type"].ToString();
+							contentType = headers.ContainsKey("content-type") ? headers["content-type"].ToString() : "";
 
 							// Drops parameters, e.g. "text/html; charset=utf-8" gives "text/html".
-							// A missing content-type header throws here.
 							poss = contentType.IndexOf(";");
 							if (poss > 0)
 							{
@@ -171,7 +170,7 @@ namespace Snipper
 					// one redirect is followed.
 					if (ans == "301" || ans =="302")
 					{
-						url =headers["location"].ToString();
+						url =new Uri(new Uri(url), headers["location"].ToString()).ToString();
 					}
 				}
 			}
@@ -423,11 +422,17 @@ namespace Snipper
 				GetResource(url, out headers, out imageData, out contStr, out http02);
 				this.httpResponse = imageData ;
 				this.localWebResponseServerStarted = false;
+				this.localWebResponseFinished = false;
 				localWebServer = new Thread(new ThreadStart(LocalWebResponseThread));
 				localWebServer.Start();
-				while (this.localWebResponseServerStarted == false)
+				// The server thread sets only the finished flag when its listener fails to start.
+				while (this.localWebResponseServerStarted == false && this.localWebResponseFinished == false)
 				{
 					Application.DoEvents();
+				}
+				if (this.localWebResponseServerStarted == false)
+				{
+					return;
 				}
 				int lims = ServicePointManager.DefaultConnectionLimit;
 				Req = WebRequest.Create("http://127.0.0.1:59501");
@@ -517,8 +522,7 @@ namespace Snipper
             IPAddress ipA = null;
             if (address.ToLower().IndexOf("localhost") >= 0 || address == "127.0.0.1")
             {
-                IPHostEntry ipH4 = Dns.GetHostByName(Dns.GetHostName());
-                ipA = ipH4.AddressList[0];
+                ipA = IPAddress.Loopback;
             }
             else if (IsAValidIPAddress(address))
             {
@@ -724,6 +728,9 @@ namespace Snipper
             StringBuilder sbContent = new StringBuilder();
 
             Byte[] buffer = new Byte[10000] ;
+            // One decoder for the whole reply keeps a character split between two reads whole.
+            Decoder utf8 = Encoding.UTF8.GetDecoder();
+            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
             int responses;
             for (int y=0; y<5;y++)
             {
@@ -762,8 +769,8 @@ namespace Snipper
                 {
                     break;
                 }
-                string sCont = Encoding.UTF8.GetString(buffer, 0, responses);
-                sbContent.Append( sCont );
+                int sCont = utf8.GetChars(buffer, 0, responses, chars, 0);
+                sbContent.Append( chars, 0, sCont );
             }
             string result = sbContent.ToString();
             return result;
