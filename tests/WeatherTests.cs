@@ -41,5 +41,19 @@ namespace Snipper.Tests
 			Assert.Equal(storedCode, config.CNNWeatherCode);
 			Assert.Equal(storedDownload, config.DownloadWeather);
 		}
+
+		[Fact]
+		public void CancelWhileGoGetItFetchesOnlyTheWeatherIsTaken()
+		{
+			new Config { UseCNN = false, UseMSNBC = false, UseJPost = false }.SaveConfig();
+			var form = new frmSnipper();
+			_ = form.Handle;
+			Set(form, "silentDownload", true);
+			Exception clicked = new Exception("not clicked");
+			// The user clicks Cancel while the weather page is fetched.
+			form.BeginInvoke(new MethodInvoker(() => clicked = Record.Exception(() => Call(form, "btnCancel_Click", null, EventArgs.Empty))));
+			Call(form, "DownloadNews");
+			Assert.Null(clicked);
+		}
 	}
 }

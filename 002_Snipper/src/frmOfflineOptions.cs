@@ -331,7 +331,8 @@ this.ResumeLayout(false);
 					{
 						// Time and am/pm are joined and parsed with the current culture, for
 						// example "04:00 pm" becomes today at 16:00. If parsing throws, SaveConfig
-						// and Close are skipped, so nothing is saved and the dialog stays open.
+						// and Close are skipped, so nothing is saved and the dialog stays open with
+						// the error shown.
 						config.TimeForFirstDownload = Convert.ToDateTime(this.cboFirstDownloadTime.Text + " " + this.cboFirstDownloadAmPm.Text);
 
 						if (this.optOnceADay.Checked == true)
@@ -361,7 +362,7 @@ this.ResumeLayout(false);
 			}
 			catch(Exception ex)
 			{
-				string ErrMsg= ex.Message;
+				MessageBox.Show(ex.Message, frmSnipper.MessageBoxTitle);
 			}
 		}
 

@@ -514,7 +514,8 @@ namespace Snipper
 			}
 			catch (System.Exception err)
 			{
-				string error = err.Message;
+				if (!silentDownload)
+					MessageBox.Show(err.Message, MessageBoxTitle);
 			}
 			finally
 			{
@@ -552,9 +553,9 @@ namespace Snipper
 				newsFile = newsProvider.GetFrontPage(processHtml, downloadArticles);
 				if (cancel) return;
 			}
-			catch (Exception err)
+			catch (Exception)
 			{
-				string error = err.Message;
+				throw;
 			}
 			finally
 			{
@@ -592,9 +593,9 @@ namespace Snipper
 				if (cancel) return;
 				if (newsFile.Length == 0) newsFile = msnbcFrontPage;
 			}
-			catch (Exception err)
+			catch (Exception)
 			{
-				string error = err.Message;
+				throw;
 			}
 			finally
 			{
@@ -636,9 +637,9 @@ namespace Snipper
 				if (cancel) return;
 				if (newsFile.Length == 0) newsFile = jpostFrontPage;
 			}
-			catch (Exception err)
+			catch (Exception)
 			{
-				string error = err.Message;
+				throw;
 			}
 			finally
 			{
@@ -788,7 +789,9 @@ namespace Snipper
 		private void btnCancel_Click(object sender, System.EventArgs e)
 		{
 			cancel = true;
-			newsProvider.Cancel();
+			// No provider has been made when only the weather is being fetched.
+			if (newsProvider != null)
+				newsProvider.Cancel();
 		}
 
 		private void StartThreadForOfflineDownloading()
@@ -808,7 +811,6 @@ namespace Snipper
 			do
 			{
 				timeSpent = DateTime.Now - now;
-				Application.DoEvents();
 				Thread.Sleep(100);
 
 				if (terminateDownloadThread)
@@ -895,10 +897,9 @@ namespace Snipper
 
 						if (downloadThisTime)
 						{
-							silentDownload = true;
-							downloadArticles = true;
-							// Run on the window's thread, which owns the progress bar and menus.
-							Invoke(new MethodInvoker(DownloadNews));
+							// Run on the window's thread, which owns the progress bar, the menus and
+							// the flags that the window's own downloads set.
+							Invoke(new MethodInvoker(delegate { silentDownload = true; downloadArticles = true; DownloadNews(); }));
 
 							// Save the last time we downloaded the news
 							config.LoadConfigSettings();
@@ -992,7 +993,7 @@ namespace Snipper
 			}
 			catch (System.Exception err)
 			{
-				string error = err.Message;
+				MessageBox.Show(err.Message, MessageBoxTitle);
 			}
 		}
 
@@ -1056,6 +1057,7 @@ namespace Snipper
 				stream = assemblyInfo.GetManifestResourceStream("Snipper.SnipperWeatherTemplate.htm");
 				template = new Byte[stream.Length];
 				stream.Read(template, 0, template.Length);
+				stream.Close();
 
 				// Replace variables in HTML
 				htmlContent = System.Text.Encoding.GetEncoding(1252).GetString(template);
@@ -1222,9 +1224,8 @@ namespace Snipper
 				// Write file to folder
 				Directory.CreateDirectory(Config.WeatherDirectory);
 				// Written with the same code page the template was decoded with.
-				sw = new StreamWriter(Config.WeatherPageFile, false, Encoding.GetEncoding(1252));
-				sw.Write(htmlContent);
-				sw.Close();
+				using (sw = new StreamWriter(Config.WeatherPageFile, false, Encoding.GetEncoding(1252)))
+					sw.Write(htmlContent);
 
 				// Copy the supporting files to the same directory
 				processHtml.CopySupportingFiles(Config.WeatherSourceDirectory, Config.WeatherDirectory);
@@ -1234,9 +1235,9 @@ namespace Snipper
 				Thread.Sleep(300);
 				pbarStatus.Value = 0;
 			}
-			catch (Exception err)
+			catch (Exception)
 			{
-				string error = err.Message;
+				throw;
 			}
 			finally
 			{
@@ -1353,7 +1354,7 @@ namespace Snipper
 			}
 			catch (System.Exception err)
 			{
-				string error = err.Message;
+				MessageBox.Show(err.Message, MessageBoxTitle);
 			}
 		}
 
@@ -1369,7 +1370,7 @@ namespace Snipper
 			}
 			catch (System.Exception err)
 			{
-				string error = err.Message;
+				MessageBox.Show(err.Message, MessageBoxTitle);
 			}		
 		}
 
@@ -1385,7 +1386,7 @@ namespace Snipper
 			}
 			catch (System.Exception err)
 			{
-				string error = err.Message;
+				MessageBox.Show(err.Message, MessageBoxTitle);
 			}
 		}
 	}

@@ -403,11 +403,11 @@ namespace Snipper
 				cboStates.Text = name;
 			}
 
-			// The city name starts after the ';' before the code; only when no ';' precedes it at
-			// all is the opening '[' used.
+			// The city name starts after the ';' before the code, or after the opening '[' when
+			// that comes later, as it does for the first city of a list.
 			int semiIndex       = countryCodes.LastIndexOf(";", cnnCodeIndex);
 
-			if(semiIndex < 0)
+			if(semiIndex < countryCodes.LastIndexOf("[", cnnCodeIndex))
 			{
 				semiIndex = countryCodes.LastIndexOf("[", cnnCodeIndex);
 			}
