@@ -286,7 +286,8 @@ namespace Snipper
 		private void frmCNNOptions_Load(object sender, System.EventArgs e)
 		{
 			// Any failure here leaves the remaining boxes at their designer defaults, which has
-			// Get news checked and every other box clear.
+			// Get news checked and every other box clear. The failure is shown and OK is turned off,
+			// so those defaults are not saved over the stored settings.
 			try
 			{
 				Config objSettings = new Config();
@@ -311,6 +312,8 @@ namespace Snipper
 			}
 			catch
 			{
+				MessageBox.Show("Problem loading settings");
+				mnuOK.Enabled = false;
 			}
 		}
 

@@ -311,7 +311,8 @@ namespace  Snipper
 		{
 			// If loading throws, the remaining boxes keep their designer defaults: news fetching
 			// checked, every other option unchecked. Boxes set before the failing read keep their
-			// loaded values.
+			// loaded values. The failure is shown and OK is turned off, so those defaults are not
+			// saved over the stored settings.
 			try
 			{
 				Config C = new Config();
@@ -340,6 +341,8 @@ namespace  Snipper
 			}
 			catch
 			{
+				MessageBox.Show("Problem loading settings");
+				mnuOK.Enabled = false;
 			}
 		}
 

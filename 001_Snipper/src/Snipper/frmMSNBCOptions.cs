@@ -184,7 +184,8 @@ namespace Snipper
 		private void frmMSNBCOptions_Load(object sender, System.EventArgs e)
 		{
 			// If loading fails partway, boxes set before the failure keep their new values and the
-			// rest keep designer defaults.
+			// rest keep designer defaults; the failure is shown and OK is turned off, so those
+			// defaults are not saved over the stored settings.
 			try
 			{
 				Config MyConfigInfo = new Config();
@@ -204,7 +205,11 @@ namespace Snipper
 				this.chkDownloadTravel.Checked = MyConfigInfo.DownloadMSNBCTravelNews;
 				this.chkDownloadOpinion.Checked = MyConfigInfo.DownloadMSNBCOpinionNews;
 			}
-			catch {}
+			catch
+			{
+				MessageBox.Show("Problem loading settings");
+				mnuOK.Enabled = false;
+			}
 		}
 		/// <summary>
 		/// Any close whose result is not OK, including the Cancel menu, leaves stored settings as

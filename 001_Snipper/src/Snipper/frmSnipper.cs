@@ -354,7 +354,10 @@ namespace Snipper
 			}
 			catch( Exception exc )
 			{
-				string excep = exc.Message;
+				if( this.silentDownload == false )
+				{
+					MessageBox.Show(exc.Message, frmSnipper.MessageBoxTitle);
+				} // if
 			}
 			finally
 			{
@@ -394,9 +397,9 @@ namespace Snipper
 					return;
 				} // if
 			}
-			catch( Exception exc )
+			catch
 			{
-				string excep = exc.Message;
+				throw;
 			}
 			finally
 			{
@@ -441,9 +444,9 @@ namespace Snipper
 					newsFile = msnbcFile;
 				} // if
 			}
-			catch( Exception exc )
+			catch
 			{
-				string excep = exc.Message;
+				throw;
 			}
 			finally
 			{
@@ -491,9 +494,9 @@ namespace Snipper
 				} // if
 
 			}
-			catch( Exception exc )
+			catch
 			{
-				string excep = exc.Message;
+				throw;
 			}
 			finally
 			{
@@ -814,7 +817,7 @@ namespace Snipper
 			}
 			catch(Exception exc)
 			{
-				string excep = exc.Message;
+				MessageBox.Show(exc.Message, MessageBoxTitle);
 			}
 		} // mnuOptionsGetCNN_Click
 
@@ -832,7 +835,7 @@ namespace Snipper
 			}
 			catch(Exception exc)
 			{
-				string excep = exc.Message;
+				MessageBox.Show(exc.Message, MessageBoxTitle);
 			}
 		} // mnuOptionsGetMSNBC_Click
 
@@ -850,7 +853,7 @@ namespace Snipper
 			}
 			catch(Exception exc)
 			{
-				string excep = exc.Message;
+				MessageBox.Show(exc.Message, MessageBoxTitle);
 			}		
 		} // mnuOptionsGetJPost_Click
 
@@ -882,7 +885,7 @@ namespace Snipper
 			}
 			catch(Exception exc)
 			{
-				string excep = exc.Message;
+				MessageBox.Show(exc.Message, MessageBoxTitle);
 			}
 		} // mnuOptionsGetWeather_Click
 
@@ -932,6 +935,7 @@ namespace Snipper
 				System.IO.Stream stream = assembly.GetManifestResourceStream("Snipper.SnipperWeatherTemplate.htm");
 				byte[]							bytes = new byte[stream.Length];
 				stream.Read(bytes, 0, bytes.Length);
+				stream.Close();
 				string							template = System.Text.Encoding.GetEncoding(1252).GetString(bytes, 0, bytes.Length);
 
 				template = template.Replace("{Date}", DateTime.Now.ToString("MMM dd, yyyy h:mm "));
@@ -1088,9 +1092,9 @@ namespace Snipper
 				System.Threading.Thread.Sleep(300);
 				pbarStatus.Value = 0;
 			}
-			catch(Exception exc)
+			catch
 			{
-				string excep = exc.Message;
+				throw;
 			}
 			finally
 			{
@@ -1156,9 +1160,9 @@ namespace Snipper
 
 				lastPos = k;
 			}
-			catch(Exception exc)
+			catch
 			{
-				string excep = exc.Message;
+				throw;
 			}
 		} // GetForecastWeather
 	} // class

@@ -328,10 +328,10 @@ namespace Snipper
 				cboStates.Text = state;
 			}
 
-			// The city name runs from the separator before it to the colon before its code; '[' is
-			// used when no ';' comes earlier in the list.
+			// The city name runs from the separator before it to the colon before its code; the
+			// block's '[' is used when it comes after the last ';', as for a block's first city.
 			startIndex = codes.LastIndexOf(";", cityIndex);
-			if( startIndex < 0 )
+			if( startIndex < codes.LastIndexOf("[", cityIndex) )
 			{
 				startIndex = codes.LastIndexOf("[", cityIndex);
 			}
@@ -676,8 +676,8 @@ namespace Snipper
 
 				lblState.Visible = false;
 				cboStates.Visible = false;
-				lblUSRegion.Visible = true;
-				cboUSRegions.Visible = true;
+				lblUSRegion.Visible = false;
+				cboUSRegions.Visible = false;
 
 				lblCity.Top = 128;
 				cboCities.Top = 144;

@@ -162,6 +162,7 @@ namespace Snipper
 			try
 			{
 				Config config = new Config();
+				config.LoadConfigSettings();
 				config.UseCNN = chkCNN.Checked;
 				config.DownloadCNNMainPicture = chkDownloadCNNMainPicture.Checked;
 				config.UseMSNBC = chkMSNBC.Checked;
@@ -183,7 +184,8 @@ namespace Snipper
 		private void frmWebsites_Load(object sender, System.EventArgs e)
 		{
 			// If loading fails, the controls keep their designer defaults: every site checked and
-			// no main picture downloads.
+			// no main picture downloads. The failure is shown and OK is turned off, so those
+			// defaults are not saved over the stored settings.
 			try
 			{
 				Config config = new Config();
@@ -202,6 +204,8 @@ namespace Snipper
 			}
 			catch
 			{
+				MessageBox.Show("Problem loading settings", "Snipper");
+				mnuOK.Enabled = false;
 			}
 		}
 		private void mnuCancel_Click(object sender, System.EventArgs e)
