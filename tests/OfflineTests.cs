@@ -59,6 +59,7 @@ namespace Snipper.Tests
 		[InlineData("twice at 00:00 and 23:59", "yesterday", true)]
 		[InlineData("twice at 00:00 and now", "yesterday", true)]
 		[InlineData("twice at 00:00 and now", "now", false)]
+		[InlineData("every hour, with no weather page", "2 hours ago", false)]
 		public void TheScheduledDownloadRunsOnlyWhenDue(string schedule, string lastDownloaded, bool due)
 		{
 			var now = DateTime.Now;
@@ -67,6 +68,9 @@ namespace Snipper.Tests
 				{ "yesterday", DateTime.Today.AddMinutes(-1) }, { "at midnight", DateTime.Today }, { "now", minute } };
 			// Only the weather is fetched, so a due pass is quick and shows nothing.
 			var config = new Config { UseCNN = false, UseMSNBC = false, UseJPost = false, DownloadOffline = true, TimeLastDownloaded = times[lastDownloaded] };
+			// A failed pass is not stored as a download.
+			if (schedule.EndsWith("no weather page"))
+				config.CNNWeatherCode = "NONE";
 			if (schedule.StartsWith("every"))
 				config.TimeIntervalForDownload = 1;
 			else

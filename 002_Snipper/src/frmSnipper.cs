@@ -516,6 +516,9 @@ namespace Snipper
 			{
 				if (!silentDownload)
 					MessageBox.Show(err.Message, MessageBoxTitle);
+				else
+					// A scheduled run passes the error on, so the failed pass is not stored as a download.
+					throw;
 			}
 			finally
 			{
@@ -811,6 +814,7 @@ namespace Snipper
 			do
 			{
 				timeSpent = DateTime.Now - now;
+				Application.DoEvents();
 				Thread.Sleep(100);
 
 				if (terminateDownloadThread)
@@ -914,6 +918,7 @@ namespace Snipper
 					catch (Exception err)
 					{
 						string error = err.Message;
+						WaitSomeSeconds(2);
 					}
 				}
 			}
@@ -1276,9 +1281,8 @@ namespace Snipper
 
 		private void GetForecastWeather(string html, int startPos, out string dayName, out string hiTempF, out string hiTempC, out string lowTempF, out string lowTempC, out int lastPos)
 		{	
-			// The outputs are cleared before parsing. If the page does not match, the caller gets
-			// empty strings and lastPos 0, and the next day is then searched from the start of the
-			// page.
+			// The outputs are cleared before parsing. If the page does not match, the error reaches
+			// the caller, so no day is read again from the start of the page.
 			dayName = "";
 			hiTempF = "";
 			hiTempC = "";
@@ -1323,9 +1327,9 @@ namespace Snipper
 				// Return the new pos
 				lastPos = posLowTempCCloseTag;
 			}
-			catch (Exception err)
+			catch (Exception)
 			{
-				string error = err.Message;
+				throw;
 			}
 		}
 

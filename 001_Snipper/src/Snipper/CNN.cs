@@ -293,6 +293,9 @@ namespace Snipper
 				{
 					string contentType = null;
 					web.GetURLContent("http://www.cnn.com", out html, out contentType);
+					// An empty answer means the page could not be downloaded.
+					if (html.Length == 0)
+						throw new System.Net.WebException("The page http://www.cnn.com could not be downloaded.");
 
 					newsSections = ParseHTML(html);
 

@@ -183,6 +183,9 @@ namespace Snipper
 				{
 					string responseInfo = null;
 					web.GetURLContent("http://www.jpost.com", out html, out responseInfo);
+					// An empty answer means the page could not be downloaded.
+					if (html.Length == 0)
+						throw new System.Net.WebException("The page http://www.jpost.com could not be downloaded.");
 
 					// ParseHTML returns the instance list, so this local ends up referring to it.
 					newsSections = ParseHTML(html);

@@ -234,6 +234,9 @@ namespace Snipper
 					"http://www.msnbc.msn.com/",
 					out allHTML,
 					out errorMessage);
+				// An empty answer means the page could not be downloaded.
+				if (allHTML.Length == 0)
+					throw new System.Net.WebException("The page http://www.msnbc.msn.com/ could not be downloaded.");
 				// Returns the instance list, not the local one declared above.
 				newsSections = ParseHTML(allHTML);
 				if (cancel) 

@@ -358,6 +358,11 @@ namespace Snipper
 				{
 					MessageBox.Show(exc.Message, frmSnipper.MessageBoxTitle);
 				} // if
+				else
+				{
+					// A scheduled run passes the error on, so the failed pass is not stored as a download.
+					throw;
+				} // else
 			}
 			finally
 			{
@@ -710,9 +715,9 @@ namespace Snipper
 								{
 									if( DateTime.Now.TimeOfDay.TotalHours < 24 )
 									{
-										if( config.TimeLastDownloaded.TimeOfDay.TotalHours >= config.TimeForFirstDownload.TimeOfDay.TotalHours )
+										if( config.TimeLastDownloaded.Date != DateTime.Now.Date || config.TimeLastDownloaded.TimeOfDay.TotalHours >= config.TimeForFirstDownload.TimeOfDay.TotalHours )
 										{
-											if( config.TimeLastDownloaded.TimeOfDay.TotalHours < config.TimeForSecondDownload.TimeOfDay.TotalHours )
+											if( config.TimeLastDownloaded.Date != DateTime.Now.Date || config.TimeLastDownloaded.TimeOfDay.TotalHours < config.TimeForSecondDownload.TimeOfDay.TotalHours )
 											{
 												download = true;
 											}
@@ -745,6 +750,7 @@ namespace Snipper
 					catch(Exception exc)
 					{
 						string excep = exc.Message;
+						WaitSomeSeconds(60);
 					}
 				}
 			}
