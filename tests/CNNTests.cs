@@ -60,21 +60,8 @@ namespace Snipper.Tests
 		[Fact]
 		public void OneCNNBuildsTheFrontPageTwiceAndFormatsEachArticleFromItsOwnPage()
 		{
-			var cnn = new CNN();
-			var parser = new ProcessHTML(ProcessHTML.NewsProviders.CNN);
-			cnn.OnDataProcessed += () => { };
-			parser.OnDataProcessed += () => { };
-			cnn.GetFrontPage(parser, false);
-			var links = Regex.Matches(File.ReadAllText(Config.CNNFrontPageFile), Link).Count;
-			cnn.GetFrontPage(parser, false);
-			Assert.Equal(links, Regex.Matches(File.ReadAllText(Config.CNNFrontPageFile), Link).Count);
-			foreach (var story in new[] { "school.levy", "flu.season" })
-			{
-				var page = new WebClient().DownloadString("http://cnn.worldnews.printthis.clickability.com/pt/printThis?url=/" + story + "/index.html");
-				var file = Path.Combine(Config.CNNNewsDirectory, story + ".htm");
-				cnn.FormatNewsArticle(page, file, ProcessHTML.NewsProviders.CNN, story);
-				Assert.Contains(Regex.Match(page, "<h1>[^<]+</h1>").Value, File.ReadAllText(file));
-			}
+			AssertOneProviderBuildsEachPageAfresh(new CNN(), ProcessHTML.NewsProviders.CNN, Config.CNNFrontPageFile, Link,
+				"http://cnn.worldnews.printthis.clickability.com/pt/printThis?url=/{0}/index.html", "(<h1>[^<]+</h1>)", "school.levy", "flu.season");
 		}
 	}
 }

@@ -61,21 +61,8 @@ namespace Snipper.Tests
 		[Fact]
 		public void OneJPostBuildsTheFrontPageTwiceAndFormatsEachArticleFromItsOwnPage()
 		{
-			var jpost = new JPost();
-			var parser = new ProcessHTML(ProcessHTML.NewsProviders.JPost);
-			jpost.OnDataProcessed += () => { };
-			parser.OnDataProcessed += () => { };
-			jpost.GetFrontPage(parser, false);
-			var links = Regex.Matches(File.ReadAllText(Config.JPostFrontPageFile), Link).Count;
-			jpost.GetFrontPage(parser, false);
-			Assert.Equal(links, Regex.Matches(File.ReadAllText(Config.JPostFrontPageFile), Link).Count);
-			foreach (var cid in new[] { "1067300000111", "1067300000122" })
-			{
-				var page = new WebClient().DownloadString("http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/Printer&cid=" + cid);
-				var file = Path.Combine(Config.JPostNewsDirectory, cid + ".htm");
-				jpost.FormatNewsArticle(page, file, ProcessHTML.NewsProviders.JPost, cid);
-				Assert.Contains(Regex.Match(page, "printer_headline\">([^<]+)").Groups[1].Value, File.ReadAllText(file));
-			}
+			AssertOneProviderBuildsEachPageAfresh(new JPost(), ProcessHTML.NewsProviders.JPost, Config.JPostFrontPageFile, Link,
+				"http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/Printer&cid={0}", "printer_headline\">([^<]+)", "1067300000111", "1067300000122");
 		}
 
 		[Fact]

@@ -84,21 +84,8 @@ namespace Snipper.Tests
 		[Fact]
 		public void OneMSNBCBuildsTheFrontPageTwiceAndFormatsEachArticleFromItsOwnPage()
 		{
-			var msnbc = new MSNBC();
-			var parser = new ProcessHTML(ProcessHTML.NewsProviders.MSNBC);
-			msnbc.OnDataProcessed += () => { };
-			parser.OnDataProcessed += () => { };
-			msnbc.GetFrontPage(parser, false);
-			int links = Regex.Matches(File.ReadAllText(Config.MSNBCFrontPageFile), "np=MSNBC&doctype=a&id=").Count;
-			msnbc.GetFrontPage(parser, false);
-			Assert.Equal(links, Regex.Matches(File.ReadAllText(Config.MSNBCFrontPageFile), "np=MSNBC&doctype=a&id=").Count);
-			foreach (string id in new[] { "5100201", "5100302" })
-			{
-				string page = new System.Net.WebClient().DownloadString("http://www.msnbc.msn.com/id/" + id + "/print/1/displaymode/1098/");
-				string file = Path.Combine(Config.MSNBCNewsDirectory, id + ".htm");
-				msnbc.FormatNewsArticle(page, file, ProcessHTML.NewsProviders.MSNBC, id);
-				Assert.Contains(Regex.Match(page, "<h1>[^<]+</h1>").Value, File.ReadAllText(file));
-			}
+			AssertOneProviderBuildsEachPageAfresh(new MSNBC(), ProcessHTML.NewsProviders.MSNBC, Config.MSNBCFrontPageFile, "np=MSNBC&doctype=a&id=",
+				"http://www.msnbc.msn.com/id/{0}/print/1/displaymode/1098/", "(<h1>[^<]+</h1>)", "5100201", "5100302");
 		}
 	}
 }

@@ -71,6 +71,30 @@ namespace Snipper.Tests
 			}
 		}
 
+		/// <summary>
+		/// Builds a site's front page twice on one provider and formats two of its articles on that
+		/// same provider: the page keeps its number of links (matched by link), and each article file
+		/// holds group 1 of headline, read from its own page at articleUrl with the id for {0}.
+		/// </summary>
+		internal static void AssertOneProviderBuildsEachPageAfresh(INewsProvider provider, ProcessHTML.NewsProviders site, string frontPage,
+			string link, string articleUrl, string headline, params string[] ids)
+		{
+			var parser = new ProcessHTML(site);
+			provider.OnDataProcessed += () => { };
+			parser.OnDataProcessed += () => { };
+			provider.GetFrontPage(parser, false);
+			var links = Regex.Matches(File.ReadAllText(frontPage), link).Count;
+			provider.GetFrontPage(parser, false);
+			Assert.Equal(links, Regex.Matches(File.ReadAllText(frontPage), link).Count);
+			foreach (var id in ids)
+			{
+				var page = new System.Net.WebClient().DownloadString(string.Format(articleUrl, id));
+				var file = Path.Combine(ProcessHTML.GetNewsProviderNewsDirectory(site), id + ".htm");
+				provider.FormatNewsArticle(page, file, site, id);
+				Assert.Contains(Regex.Match(page, headline).Groups[1].Value, File.ReadAllText(file));
+			}
+		}
+
 		/// <summary>Sets a private field of the program, as its own menus and threads do.</summary>
 		protected static void Set(object target, string field, object value)
 		{
