@@ -19,6 +19,7 @@ namespace Snipper
 		private string httpResponse = "";
 		private bool localWebResponseServerStarted = false;
 		private bool localWebResponseFinished = false;
+		private TcpListener tcpListener = null;
 		/// <summary>
 		/// Makes up to 2 passes, each with up to 3 requests of up to 3 connects. Outputs stay empty
 		/// on failure. The port is always 80, whatever the URL says.
@@ -337,7 +338,7 @@ namespace Snipper
 		{
 			// 16777343 is 0x0100007F in network byte order.
 			IPAddress localAddress = new IPAddress(16777343); //"127.0.0.1"
-			TcpListener tcpListener = new TcpListener(localAddress, 59501);
+			tcpListener = new TcpListener(localAddress, 59501);
 			try
 			{
 				tcpListener.Start();
@@ -508,6 +509,19 @@ namespace Snipper
 				{
 				}
 				Application.DoEvents();
+				if (localWebServer != null)
+				{
+					// Stopping the listener ends an accept that no request reached; the join waits
+					// until the port is free for the next picture's listener.
+					try
+					{
+						tcpListener.Stop();
+					}
+					catch
+					{
+					}
+					localWebServer.Join();
+				}
 				localWebServer = null;
 				Application.DoEvents();
 			}
