@@ -286,7 +286,7 @@ namespace Snipper
 				// every time the front page is loaded.
 				if (this.downloadArticles)
 				{
-					Config.DeleteCNNArticeFile();
+					Config.DeleteCNNArticleFile();
 				}
 			
 				try

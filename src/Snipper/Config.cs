@@ -264,7 +264,7 @@ namespace Snipper
 		/// <summary>
 		/// A missing file is a no-op, and any error is swallowed, so callers get no failure signal.
 		/// </summary>
-		public static void DeleteCNNArticeFile()
+		public static void DeleteCNNArticleFile()
 		{
 			try
 			{

@@ -745,9 +745,9 @@ namespace Snipper
 
 						try
 						{
-							string responseInfo;
+							string contentType;
 
-							web.GetURLContent(url, out rawInput, out responseInfo);
+							web.GetURLContent(url, out rawInput, out contentType);
 							
 							break;
 						}

@@ -181,8 +181,8 @@ namespace Snipper
 
 				try
 				{
-					string responseInfo = null;
-					web.GetURLContent("http://www.jpost.com", out html, out responseInfo);
+					string contentType = null;
+					web.GetURLContent("http://www.jpost.com", out html, out contentType);
 					// An empty answer means the page could not be downloaded.
 					if (html.Length == 0)
 						throw new System.Net.WebException("The page http://www.jpost.com could not be downloaded.");
@@ -498,7 +498,7 @@ namespace Snipper
 				int omktStart;
 				int omktEnd;
 				int startSearch = 0;
-				string htmlSmall = html.ToLower();
+				string htmlLower = html.ToLower();
 				string section;
 				StringBuilder sb = new StringBuilder();
 
@@ -506,13 +506,13 @@ namespace Snipper
 				{
 					section = "";
 					// The name must be the whole text between two tags, matched in any case.
-					sectionNameStart = htmlSmall.IndexOf(">" + sectionName.ToLower() + "<", startSearch);
+					sectionNameStart = htmlLower.IndexOf(">" + sectionName.ToLower() + "<", startSearch);
 					if (sectionNameStart < 0) break;
 
-					omktStart = htmlSmall.LastIndexOf("<!--omkt-->", sectionNameStart);
+					omktStart = htmlLower.LastIndexOf("<!--omkt-->", sectionNameStart);
 					if (omktStart < 0) break;
 
-					omktEnd = htmlSmall.IndexOf("<!--/omkt-->", omktStart);
+					omktEnd = htmlLower.IndexOf("<!--/omkt-->", omktStart);
 					if (omktEnd < 0) break;
 
 					// A name past the block's end lies outside every block and is passed over.
@@ -528,13 +528,13 @@ namespace Snipper
 					if (sb.Length > 0)
 					{
 						// there was a previous match
-						int previousSectionNameStart = htmlSmall.IndexOf("<table", sectionNameStart);
-						if (previousSectionNameStart >= 0)
+						int tableStart = htmlLower.IndexOf("<table", sectionNameStart);
+						if (tableStart >= 0)
 						{
-							int previousSectionNameEnd = htmlSmall.IndexOf("</table>", previousSectionNameStart);
-							if (previousSectionNameEnd >= 0)
+							int tableEnd = htmlLower.IndexOf("</table>", tableStart);
+							if (tableEnd >= 0)
 							{
-								section = "\r\n<p>\r\n" + html.Substring(previousSectionNameStart, previousSectionNameEnd - previousSectionNameStart + 8) + "\r\n";
+								section = "\r\n<p>\r\n" + html.Substring(tableStart, tableEnd - tableStart + 8) + "\r\n";
 							}
 						}
 					}
@@ -668,7 +668,7 @@ namespace Snipper
 				int hrefEnd;
 				int aTagEnd;
 				string URL;
-				int firstSlashPos;
+				int urlStart;
 				string newURL;
 				string newsSectionName = "";
 
@@ -690,9 +690,9 @@ namespace Snipper
 			
 					// 9 is the length of <a href=", so this is the first character of the URL;
 					// hrefEnd is its last character.
-					firstSlashPos = pos + 9;
-					hrefEnd = newsSection.HTML.IndexOf("\"", firstSlashPos) - 1;
-					URL = newsSection.HTML.Substring(firstSlashPos, hrefEnd - firstSlashPos + 1);
+					urlStart = pos + 9;
+					hrefEnd = newsSection.HTML.IndexOf("\"", urlStart) - 1;
+					URL = newsSection.HTML.Substring(urlStart, hrefEnd - urlStart + 1);
 
 					// Only root-relative and http links are rewritten; other links keep their
 					// href.
@@ -704,7 +704,7 @@ namespace Snipper
 //						http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/PrinterFriendly&cid=1055953403819
 
 						newURL = GetJPostPrintURL(ProcessHTML.DocumentTypes.Article, URL, newsSectionName);
-						newsSection.HTML = newsSection.HTML.Substring(0, firstSlashPos) + newURL + newsSection.HTML.Substring(hrefEnd + 1);
+						newsSection.HTML = newsSection.HTML.Substring(0, urlStart) + newURL + newsSection.HTML.Substring(hrefEnd + 1);
 					}
 			
 					// Moving one character past the anchor start makes the next search find the

@@ -229,11 +229,11 @@ namespace Snipper
 				// Must be set before ParseHTML, because ReplaceURLs reads it while parsing.
 				this.downloadArticles = downloadArticles;
 
-				string errorMessage = null;
+				string contentType = null;
 				web.GetURLContent(
 					"http://www.msnbc.msn.com/",
 					out allHTML,
-					out errorMessage);
+					out contentType);
 				// An empty answer means the page could not be downloaded.
 				if (allHTML.Length == 0)
 					throw new System.Net.WebException("The page http://www.msnbc.msn.com/ could not be downloaded.");
@@ -359,11 +359,11 @@ namespace Snipper
 			NewsSection newsSection = new NewsSection();
 			newsSections.Clear();
 
-            Config obj7 = new Config();
-            obj7.LoadConfigSettings();
+            Config config = new Config();
+            config.LoadConfigSettings();
 
 			// The settings are reloaded on every parse.
-			if (obj7.DownloadMSNBCMainPicture==true)
+			if (config.DownloadMSNBCMainPicture==true)
 			{
 				try
 				{

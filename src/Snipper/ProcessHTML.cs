@@ -315,21 +315,21 @@ namespace Snipper
 				if(!File.Exists(fileURLs))
 					return "";
 				StreamReader sr = new StreamReader(fileURLs);
-				string UrlText = sr.ReadToEnd();
+				string urlText = sr.ReadToEnd();
 				sr.Close();
-				if(UrlText == null || UrlText.Length == 0)
+				if(urlText == null || urlText.Length == 0)
 					return "";
-				int loc = UrlText.ToLower().IndexOf(url.ToLower());
+				int loc = urlText.ToLower().IndexOf(url.ToLower());
 				if(loc < 0)
 					return "";
 				// start search
 				string newsFileName;
 				// The file name lies between the next ">>>" and "<<<\r\n" after the matched URL.
-				int fileLoc = UrlText.IndexOf(">>>", loc+url.Length);
+				int fileLoc = urlText.IndexOf(">>>", loc+url.Length);
 				if(fileLoc < 0) return "";
-				int fileEndLoc = UrlText.IndexOf("<<<\r\n", fileLoc);
+				int fileEndLoc = urlText.IndexOf("<<<\r\n", fileLoc);
 				if(fileEndLoc < 0) return "";
-				newsFileName = UrlText.Substring(fileLoc+3,fileEndLoc-fileLoc-3);
+				newsFileName = urlText.Substring(fileLoc+3,fileEndLoc-fileLoc-3);
 				return newsFileName;
 			}
 			catch(Exception e)
@@ -364,8 +364,8 @@ namespace Snipper
 				}
 				if(newsSectionName.Length > 0)
 				{
-					string fureLArticles = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperArticles.dat");
-					StreamWriter sw = new StreamWriter(fureLArticles, true);
+					string fileArticles = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperArticles.dat");
+					StreamWriter sw = new StreamWriter(fileArticles, true);
 					sw.WriteLine(newsSectionName + ";" + articleID.ToString());
 					sw.Close();
 				}
@@ -466,8 +466,8 @@ namespace Snipper
 				string[] files = Directory.GetFiles(sourceDir);
 				for(int i=0;i<files.Length;++i)
 				{
-					string destpFile = Path.Combine(destDir, Path.GetFileName(files[i]));
-					File.Copy(files[i], destpFile, true);
+					string destFile = Path.Combine(destDir, Path.GetFileName(files[i]));
+					File.Copy(files[i], destFile, true);
 					if(onDataProcessed != null)
 						onDataProcessed();
 				}

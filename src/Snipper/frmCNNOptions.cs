@@ -341,30 +341,30 @@ namespace Snipper
 		{
 			try 
 			{
-				Config c = new Config();
+				Config config = new Config();
         // Loads the stored settings first, so values this dialog does not edit are written back
         // unchanged by SaveConfig.
-        c.LoadConfigSettings();
+        config.LoadConfigSettings();
 
 				// Each line here must stay paired with the matching assignment in
 				// frmCNNOptions_Load, or a setting will not round-trip.
-				c.UseCNN = chkGetNewsWhenDownloading.Checked;
-				c.DownloadCNNMainPicture = chkDownloadMainPicture.Checked;
-				c.DownloadCNNTopNews = chkDownloadTopNews.Checked;
-				c.DownloadCNNUSNews = chkDownloadUS.Checked;
-				c.DownloadCNNWorldNews = chkDownloadWorld.Checked;
-				c.DownloadCNNTechnologyNews = chkDownloadTechnology.Checked;
-				c.DownloadCNNEntertainmentNews = chkDownloadEntertainment.Checked;
-				c.DownloadCNNPoliticsNews = chkDownloadPolitics.Checked;
-				c.DownloadCNNLawNews = chkDownloadLaw.Checked;
-				c.DownloadCNNHealthNews = chkDownloadHealth.Checked;
-				c.DownloadCNNScienceNews = chkDownloadScience.Checked;
-				c.DownloadCNNTravelNews = chkDownloadTravel.Checked;
-				c.DownloadCNNEducationNews = chkDownloadEducation.Checked;
-				c.DownloadCNNSportsNews = chkDownloadSports.Checked;
-				c.DownloadCNNBusinessNews = chkDownloadBusiness.Checked;
+				config.UseCNN = chkGetNewsWhenDownloading.Checked;
+				config.DownloadCNNMainPicture = chkDownloadMainPicture.Checked;
+				config.DownloadCNNTopNews = chkDownloadTopNews.Checked;
+				config.DownloadCNNUSNews = chkDownloadUS.Checked;
+				config.DownloadCNNWorldNews = chkDownloadWorld.Checked;
+				config.DownloadCNNTechnologyNews = chkDownloadTechnology.Checked;
+				config.DownloadCNNEntertainmentNews = chkDownloadEntertainment.Checked;
+				config.DownloadCNNPoliticsNews = chkDownloadPolitics.Checked;
+				config.DownloadCNNLawNews = chkDownloadLaw.Checked;
+				config.DownloadCNNHealthNews = chkDownloadHealth.Checked;
+				config.DownloadCNNScienceNews = chkDownloadScience.Checked;
+				config.DownloadCNNTravelNews = chkDownloadTravel.Checked;
+				config.DownloadCNNEducationNews = chkDownloadEducation.Checked;
+				config.DownloadCNNSportsNews = chkDownloadSports.Checked;
+				config.DownloadCNNBusinessNews = chkDownloadBusiness.Checked;
 
-				c.SaveConfig();
+				config.SaveConfig();
 			}
 			catch(Exception ex)
 			{
@@ -384,26 +384,26 @@ namespace Snipper
 		{
 			try 
 			{
-				Config c = new Config();
+				Config config = new Config();
         // Setting this first fires CheckedChanged, so the picture box's enabled state follows the
         // loaded value before that box is filled.
-        c.LoadConfigSettings();
+        config.LoadConfigSettings();
 
-				chkGetNewsWhenDownloading.Checked = c.UseCNN;
-				chkDownloadMainPicture.Checked = c.DownloadCNNMainPicture;
-				chkDownloadTopNews.Checked = c.DownloadCNNTopNews;
-				chkDownloadUS.Checked = c.DownloadCNNUSNews;
-				chkDownloadWorld.Checked = c.DownloadCNNWorldNews;
-				chkDownloadTechnology.Checked = c.DownloadCNNTechnologyNews;
-				chkDownloadEntertainment.Checked = c.DownloadCNNEntertainmentNews;
-				chkDownloadPolitics.Checked = c.DownloadCNNPoliticsNews;
-				chkDownloadLaw.Checked = c.DownloadCNNLawNews;
-				chkDownloadHealth.Checked = c.DownloadCNNHealthNews;
-				chkDownloadScience.Checked = c.DownloadCNNScienceNews;
-				chkDownloadTravel.Checked = c.DownloadCNNTravelNews;
-				chkDownloadEducation.Checked = c.DownloadCNNEducationNews;
-				chkDownloadSports.Checked = c.DownloadCNNSportsNews;
-				chkDownloadBusiness.Checked = c.DownloadCNNBusinessNews;
+				chkGetNewsWhenDownloading.Checked = config.UseCNN;
+				chkDownloadMainPicture.Checked = config.DownloadCNNMainPicture;
+				chkDownloadTopNews.Checked = config.DownloadCNNTopNews;
+				chkDownloadUS.Checked = config.DownloadCNNUSNews;
+				chkDownloadWorld.Checked = config.DownloadCNNWorldNews;
+				chkDownloadTechnology.Checked = config.DownloadCNNTechnologyNews;
+				chkDownloadEntertainment.Checked = config.DownloadCNNEntertainmentNews;
+				chkDownloadPolitics.Checked = config.DownloadCNNPoliticsNews;
+				chkDownloadLaw.Checked = config.DownloadCNNLawNews;
+				chkDownloadHealth.Checked = config.DownloadCNNHealthNews;
+				chkDownloadScience.Checked = config.DownloadCNNScienceNews;
+				chkDownloadTravel.Checked = config.DownloadCNNTravelNews;
+				chkDownloadEducation.Checked = config.DownloadCNNEducationNews;
+				chkDownloadSports.Checked = config.DownloadCNNSportsNews;
+				chkDownloadBusiness.Checked = config.DownloadCNNBusinessNews;
 			}
 			catch
 			{

@@ -360,34 +360,34 @@ namespace Snipper
 		{
 			try
 			{
-				Config cfg = new Config();
+				Config config = new Config();
 				// The stored settings are loaded first, so properties this dialog does not set are
 				// saved back with their loaded values.
-				cfg.LoadConfigSettings();
+				config.LoadConfigSettings();
 
 				// Some labels differ from the property names: chkDownloadNational shows "Israel"
 				// and chkDownloadWorld shows "International".
-				cfg.UseJPost					= chkGetNewsWhenDownloading.Checked;
-				cfg.DownloadJPostMainPicture	= chkDownloadMainPicture.Checked;
-				cfg.DownloadJPostTopNews		= chkDownloadTopNews.Checked;
-				cfg.DownloadJPostNationalNews	= chkDownloadNational.Checked;
-				cfg.DownloadJPostBusinessNews	= chkDownloadBusiness.Checked;
-				cfg.DownloadJPostWorldNews		= chkDownloadWorld.Checked;
-				cfg.DownloadJPostEntertainmentNews	= chkDownloadEntertainment.Checked;
-				cfg.DownloadJPostColumnsNews	= chkDownloadColumns.Checked;
-				cfg.DownloadJPostSecurityNews	= chkDownloadSecurity.Checked;
-				cfg.DownloadJPostHealthNews		= chkDownloadHealth.Checked;
-				cfg.DownloadJPostSportsNews		= chkDownloadSports.Checked;
-				cfg.DownloadJPostFeatureNews	= chkDownloadFeatures.Checked;
-				cfg.DownloadJPostInJerusalemNews = chkDownloadInJerusalem.Checked;
-				cfg.DownloadJPostJewishWorldNews = chkDownloadJewishWorld.Checked;
-				cfg.DownloadJPostMusicNews		= chkDownloadMusic.Checked;
-				cfg.DownloadJPostMiddleEastNews	= chkDownloadMiddleEast.Checked;
-				cfg.DownloadJPostScienceNews	= chkDownloadScience.Checked;
+				config.UseJPost					= chkGetNewsWhenDownloading.Checked;
+				config.DownloadJPostMainPicture	= chkDownloadMainPicture.Checked;
+				config.DownloadJPostTopNews		= chkDownloadTopNews.Checked;
+				config.DownloadJPostNationalNews	= chkDownloadNational.Checked;
+				config.DownloadJPostBusinessNews	= chkDownloadBusiness.Checked;
+				config.DownloadJPostWorldNews		= chkDownloadWorld.Checked;
+				config.DownloadJPostEntertainmentNews	= chkDownloadEntertainment.Checked;
+				config.DownloadJPostColumnsNews	= chkDownloadColumns.Checked;
+				config.DownloadJPostSecurityNews	= chkDownloadSecurity.Checked;
+				config.DownloadJPostHealthNews		= chkDownloadHealth.Checked;
+				config.DownloadJPostSportsNews		= chkDownloadSports.Checked;
+				config.DownloadJPostFeatureNews	= chkDownloadFeatures.Checked;
+				config.DownloadJPostInJerusalemNews = chkDownloadInJerusalem.Checked;
+				config.DownloadJPostJewishWorldNews = chkDownloadJewishWorld.Checked;
+				config.DownloadJPostMusicNews		= chkDownloadMusic.Checked;
+				config.DownloadJPostMiddleEastNews	= chkDownloadMiddleEast.Checked;
+				config.DownloadJPostScienceNews	= chkDownloadScience.Checked;
 
 				// Save errors are only reported here. The caller still proceeds as if the save
 				// succeeded.
-				cfg.SaveConfig();
+				config.SaveConfig();
 			}
 			catch(Exception exc)
 			{
@@ -409,29 +409,29 @@ namespace Snipper
 			// news on, everything else off.
 			try
 			{
-				Config cfg = new Config();
-				cfg.LoadConfigSettings();
+				Config config = new Config();
+				config.LoadConfigSettings();
 
 				// Setting Checked fires CheckedChanged only when the value changes. The designer
 				// starts this box checked, so a stored true leaves the main-picture box enabled
 				// without the handler running, and a stored false disables it.
-				chkGetNewsWhenDownloading.Checked	= cfg.UseJPost;
-				chkDownloadMainPicture.Checked		= cfg.DownloadJPostMainPicture;
-				chkDownloadTopNews.Checked			= cfg.DownloadJPostTopNews;
-				chkDownloadNational.Checked			= cfg.DownloadJPostNationalNews;
-				chkDownloadWorld.Checked			= cfg.DownloadJPostWorldNews;
-				chkDownloadBusiness.Checked			= cfg.DownloadJPostBusinessNews;
-				chkDownloadEntertainment.Checked	= cfg.DownloadJPostEntertainmentNews;
-				chkDownloadColumns.Checked			= cfg.DownloadJPostColumnsNews;
-				chkDownloadSecurity.Checked			= cfg.DownloadJPostSecurityNews;
-				chkDownloadHealth.Checked			= cfg.DownloadJPostHealthNews;
-				chkDownloadSports.Checked			= cfg.DownloadJPostSportsNews;
-				chkDownloadFeatures.Checked			= cfg.DownloadJPostFeatureNews;
-				chkDownloadInJerusalem.Checked		= cfg.DownloadJPostInJerusalemNews;
-				chkDownloadJewishWorld.Checked		= cfg.DownloadJPostJewishWorldNews;
-				chkDownloadMusic.Checked			= cfg.DownloadJPostMusicNews;
-				chkDownloadMiddleEast.Checked		= cfg.DownloadJPostMiddleEastNews;
-				chkDownloadScience.Checked			= cfg.DownloadJPostScienceNews;
+				chkGetNewsWhenDownloading.Checked	= config.UseJPost;
+				chkDownloadMainPicture.Checked		= config.DownloadJPostMainPicture;
+				chkDownloadTopNews.Checked			= config.DownloadJPostTopNews;
+				chkDownloadNational.Checked			= config.DownloadJPostNationalNews;
+				chkDownloadWorld.Checked			= config.DownloadJPostWorldNews;
+				chkDownloadBusiness.Checked			= config.DownloadJPostBusinessNews;
+				chkDownloadEntertainment.Checked	= config.DownloadJPostEntertainmentNews;
+				chkDownloadColumns.Checked			= config.DownloadJPostColumnsNews;
+				chkDownloadSecurity.Checked			= config.DownloadJPostSecurityNews;
+				chkDownloadHealth.Checked			= config.DownloadJPostHealthNews;
+				chkDownloadSports.Checked			= config.DownloadJPostSportsNews;
+				chkDownloadFeatures.Checked			= config.DownloadJPostFeatureNews;
+				chkDownloadInJerusalem.Checked		= config.DownloadJPostInJerusalemNews;
+				chkDownloadJewishWorld.Checked		= config.DownloadJPostJewishWorldNews;
+				chkDownloadMusic.Checked			= config.DownloadJPostMusicNews;
+				chkDownloadMiddleEast.Checked		= config.DownloadJPostMiddleEastNews;
+				chkDownloadScience.Checked			= config.DownloadJPostScienceNews;
 			}
 			catch
 			{
@@ -455,15 +455,15 @@ namespace Snipper
 
 		private void btnDeleteCache_Click(object sender, System.EventArgs e)
 		{
-			string szMsg = "Are you sure you want to delete the JPost cache?";
+			string message = "Are you sure you want to delete the JPost cache?";
 			// The default button is No, so pressing Enter keeps the cache. The deletion runs at
 			// once and is not undone by Cancel.
-			if (MessageBox.Show(szMsg, "Snipper", 
+			if (MessageBox.Show(message, "Snipper", 
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.No)
 				return;
 
-			bool bSuccess = Config.DeleteJPostCache();
-			if (bSuccess)
+			bool success = Config.DeleteJPostCache();
+			if (success)
 			{
 				MessageBox.Show("JPost cache successfully deleted.", "Snipper", 
 					MessageBoxButtons.OK, MessageBoxIcon.None);

@@ -299,27 +299,27 @@ namespace Snipper
 		{
 			try
 			{
-				Config NewConfig = new Config();
+				Config config = new Config();
 				// Loading the stored settings first means any setting this form does not touch
-				// keeps its loaded value in NewConfig when SaveConfig runs.
-				NewConfig.LoadConfigSettings();
-				NewConfig.UseMSNBC = chkGetNewsWhenDownloading.Checked;
-				NewConfig.DownloadMSNBCMainPicture = chkDownloadMainPicture.Checked;
-				NewConfig.DownloadMSNBCTopNews = chkDownloadTopNews.Checked;
-				NewConfig.DownloadMSNBCBusinessNews = chkDownloadBusiness.Checked;
-				NewConfig.DownloadMSNBCSportsNews = chkDownloadSports.Checked;
-				NewConfig.DownloadMSNBCTechnologyNews = chkDownloadTechnology.Checked;
-				NewConfig.DownloadMSNBCEntertainmentNews = chkDownloadEntertainment.Checked;
-				NewConfig.DownloadMSNBCHealthNews = chkDownloadHealth.Checked;
-				NewConfig.DownloadMSNBCTVNews = chkDownloadTV.Checked;
-				NewConfig.DownloadMSNBCTechnologyNews = chkDownloadTechnology.Checked;
-				NewConfig.DownloadMSNBCTravelNews = chkDownloadTravel.Checked;
-				NewConfig.DownloadMSNBCOpinionNews = chkDownloadOpinion.Checked;
-				NewConfig.SaveConfig();
+				// keeps its loaded value in config when SaveConfig runs.
+				config.LoadConfigSettings();
+				config.UseMSNBC = chkGetNewsWhenDownloading.Checked;
+				config.DownloadMSNBCMainPicture = chkDownloadMainPicture.Checked;
+				config.DownloadMSNBCTopNews = chkDownloadTopNews.Checked;
+				config.DownloadMSNBCBusinessNews = chkDownloadBusiness.Checked;
+				config.DownloadMSNBCSportsNews = chkDownloadSports.Checked;
+				config.DownloadMSNBCTechnologyNews = chkDownloadTechnology.Checked;
+				config.DownloadMSNBCEntertainmentNews = chkDownloadEntertainment.Checked;
+				config.DownloadMSNBCHealthNews = chkDownloadHealth.Checked;
+				config.DownloadMSNBCTVNews = chkDownloadTV.Checked;
+				config.DownloadMSNBCTechnologyNews = chkDownloadTechnology.Checked;
+				config.DownloadMSNBCTravelNews = chkDownloadTravel.Checked;
+				config.DownloadMSNBCOpinionNews = chkDownloadOpinion.Checked;
+				config.SaveConfig();
 			}
 			catch(Exception ex)
 			{
-				string TempString = ex.Message;
+				string message = ex.Message;
 
 				// The error is not rethrown, so after a failed save btnOK_Click still sets OK and
 				// closes the dialog.
@@ -338,22 +338,22 @@ namespace Snipper
 			// checked and everything else unchecked, and no message is shown.
 			try
 			{            
-				Config NewConfig = new Config();
-				NewConfig.LoadConfigSettings();
+				Config config = new Config();
+				config.LoadConfigSettings();
 
 				// Setting Checked raises CheckedChanged whenever the value changes, so loading
 				// false here also disables the main picture option.
-				chkGetNewsWhenDownloading.Checked = NewConfig.UseMSNBC;
-				chkDownloadMainPicture.Checked = NewConfig.DownloadMSNBCMainPicture;
-				chkDownloadTopNews.Checked = NewConfig.DownloadMSNBCTopNews;
-				chkDownloadBusiness.Checked = NewConfig.DownloadMSNBCBusinessNews;
-				chkDownloadSports.Checked = NewConfig.DownloadMSNBCSportsNews;
-				chkDownloadTechnology.Checked = NewConfig.DownloadMSNBCTechnologyNews;
-				chkDownloadEntertainment.Checked = NewConfig.DownloadMSNBCEntertainmentNews;
-				chkDownloadHealth.Checked = NewConfig.DownloadMSNBCHealthNews;
-				chkDownloadTV.Checked = NewConfig.DownloadMSNBCTVNews;
-				chkDownloadTravel.Checked = NewConfig.DownloadMSNBCTravelNews;
-				chkDownloadOpinion.Checked = NewConfig.DownloadMSNBCOpinionNews;
+				chkGetNewsWhenDownloading.Checked = config.UseMSNBC;
+				chkDownloadMainPicture.Checked = config.DownloadMSNBCMainPicture;
+				chkDownloadTopNews.Checked = config.DownloadMSNBCTopNews;
+				chkDownloadBusiness.Checked = config.DownloadMSNBCBusinessNews;
+				chkDownloadSports.Checked = config.DownloadMSNBCSportsNews;
+				chkDownloadTechnology.Checked = config.DownloadMSNBCTechnologyNews;
+				chkDownloadEntertainment.Checked = config.DownloadMSNBCEntertainmentNews;
+				chkDownloadHealth.Checked = config.DownloadMSNBCHealthNews;
+				chkDownloadTV.Checked = config.DownloadMSNBCTVNews;
+				chkDownloadTravel.Checked = config.DownloadMSNBCTravelNews;
+				chkDownloadOpinion.Checked = config.DownloadMSNBCOpinionNews;
 			}
 			catch 
 			{}

@@ -1031,11 +1031,11 @@ namespace Snipper
 				Stream stream;
 				Assembly assemblyInfo;
 				string htmlContent;
-				string day1Name;
-				string day1TempHiF;
-				string day1TempHiC;
-				string day1TempLowF;
-				string day1TempLowC;
+				string dayName;
+				string dayTempHiF;
+				string dayTempHiC;
+				string dayTempLowF;
+				string dayTempLowC;
 				int day2StartPos, day3StartPos, day4StartPos, day5StartPos;
 				StreamWriter sw;
 				ProcessHTML processHtml = new ProcessHTML();
@@ -1156,12 +1156,12 @@ namespace Snipper
 				startPos = weatherContent.IndexOf(result);			
 				// The day 1 out variables are reused for every day. Each call returns where the
 				// next day begins, so the days have to be read in order.
-				GetForecastWeather(weatherContent, startPos, out day1Name, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out day2StartPos);
-				htmlContent = htmlContent.Replace("{Day1}", day1Name);
-				htmlContent = htmlContent.Replace("{Day1TempHiF}", day1TempHiF);
-				htmlContent = htmlContent.Replace("{Day1TempHiC}", day1TempHiC);
-				htmlContent = htmlContent.Replace("{Day1TempLowF}", day1TempLowF);
-				htmlContent = htmlContent.Replace("{Day1TempLowC}", day1TempLowC);
+				GetForecastWeather(weatherContent, startPos, out dayName, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out day2StartPos);
+				htmlContent = htmlContent.Replace("{Day1}", dayName);
+				htmlContent = htmlContent.Replace("{Day1TempHiF}", dayTempHiF);
+				htmlContent = htmlContent.Replace("{Day1TempHiC}", dayTempHiC);
+				htmlContent = htmlContent.Replace("{Day1TempLowF}", dayTempLowF);
+				htmlContent = htmlContent.Replace("{Day1TempLowC}", dayTempLowC);
 				// The image for a day is searched from the end of that day's low temperature. This
 				// is the same position the next day's text starts from.
 				dayForecastPicture = GetForecastImage(weatherContent, day2StartPos);
@@ -1169,45 +1169,45 @@ namespace Snipper
 				pbarStatus.Value += 1;
 
 				// Day 2 forecast
-				GetForecastWeather(weatherContent, day2StartPos, out day1Name, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out day3StartPos);
-				htmlContent = htmlContent.Replace("{Day2}", day1Name);
-				htmlContent = htmlContent.Replace("{Day2TempHiF}", day1TempHiF);
-				htmlContent = htmlContent.Replace("{Day2TempHiC}", day1TempHiC);
-				htmlContent = htmlContent.Replace("{Day2TempLowF}", day1TempLowF);
-				htmlContent = htmlContent.Replace("{Day2TempLowC}", day1TempLowC);
+				GetForecastWeather(weatherContent, day2StartPos, out dayName, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out day3StartPos);
+				htmlContent = htmlContent.Replace("{Day2}", dayName);
+				htmlContent = htmlContent.Replace("{Day2TempHiF}", dayTempHiF);
+				htmlContent = htmlContent.Replace("{Day2TempHiC}", dayTempHiC);
+				htmlContent = htmlContent.Replace("{Day2TempLowF}", dayTempLowF);
+				htmlContent = htmlContent.Replace("{Day2TempLowC}", dayTempLowC);
 				dayForecastPicture = GetForecastImage(weatherContent, day3StartPos);
 				htmlContent = htmlContent.Replace("{Day2Picture}", dayForecastPicture);
 				pbarStatus.Value += 1;
 
 				// Day 3 forecast
-				GetForecastWeather(weatherContent, day3StartPos, out day1Name, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out day4StartPos);
-				htmlContent = htmlContent.Replace("{Day3}", day1Name);
-				htmlContent = htmlContent.Replace("{Day3TempHiF}", day1TempHiF);
-				htmlContent = htmlContent.Replace("{Day3TempHiC}", day1TempHiC);
-				htmlContent = htmlContent.Replace("{Day3TempLowF}", day1TempLowF);
-				htmlContent = htmlContent.Replace("{Day3TempLowC}", day1TempLowC);
+				GetForecastWeather(weatherContent, day3StartPos, out dayName, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out day4StartPos);
+				htmlContent = htmlContent.Replace("{Day3}", dayName);
+				htmlContent = htmlContent.Replace("{Day3TempHiF}", dayTempHiF);
+				htmlContent = htmlContent.Replace("{Day3TempHiC}", dayTempHiC);
+				htmlContent = htmlContent.Replace("{Day3TempLowF}", dayTempLowF);
+				htmlContent = htmlContent.Replace("{Day3TempLowC}", dayTempLowC);
 				dayForecastPicture = GetForecastImage(weatherContent, day4StartPos);
 				htmlContent = htmlContent.Replace("{Day3Picture}", dayForecastPicture);
 				pbarStatus.Value += 1;
 
 				// Day 4 forecast
-				GetForecastWeather(weatherContent, day4StartPos, out day1Name, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out day5StartPos);
-				htmlContent = htmlContent.Replace("{Day4}", day1Name);
-				htmlContent = htmlContent.Replace("{Day4TempHiF}", day1TempHiF);
-				htmlContent = htmlContent.Replace("{Day4TempHiC}", day1TempHiC);
-				htmlContent = htmlContent.Replace("{Day4TempLowF}", day1TempLowF);
-				htmlContent = htmlContent.Replace("{Day4TempLowC}", day1TempLowC);
+				GetForecastWeather(weatherContent, day4StartPos, out dayName, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out day5StartPos);
+				htmlContent = htmlContent.Replace("{Day4}", dayName);
+				htmlContent = htmlContent.Replace("{Day4TempHiF}", dayTempHiF);
+				htmlContent = htmlContent.Replace("{Day4TempHiC}", dayTempHiC);
+				htmlContent = htmlContent.Replace("{Day4TempLowF}", dayTempLowF);
+				htmlContent = htmlContent.Replace("{Day4TempLowC}", dayTempLowC);
 				dayForecastPicture = GetForecastImage(weatherContent, day5StartPos);
 				htmlContent = htmlContent.Replace("{Day4Picture}", dayForecastPicture);
 				pbarStatus.Value += 1;
 
 				// Day 5 forecast
-				GetForecastWeather(weatherContent, day5StartPos, out day1Name, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out resultPos);
-				htmlContent = htmlContent.Replace("{Day5}", day1Name);
-				htmlContent = htmlContent.Replace("{Day5TempHiF}", day1TempHiF);
-				htmlContent = htmlContent.Replace("{Day5TempHiC}", day1TempHiC);
-				htmlContent = htmlContent.Replace("{Day5TempLowF}", day1TempLowF);
-				htmlContent = htmlContent.Replace("{Day5TempLowC}", day1TempLowC);
+				GetForecastWeather(weatherContent, day5StartPos, out dayName, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out resultPos);
+				htmlContent = htmlContent.Replace("{Day5}", dayName);
+				htmlContent = htmlContent.Replace("{Day5TempHiF}", dayTempHiF);
+				htmlContent = htmlContent.Replace("{Day5TempHiC}", dayTempHiC);
+				htmlContent = htmlContent.Replace("{Day5TempLowF}", dayTempLowF);
+				htmlContent = htmlContent.Replace("{Day5TempLowC}", dayTempLowC);
 				dayForecastPicture = GetForecastImage(weatherContent, resultPos);
 				htmlContent = htmlContent.Replace("{Day5Picture}", dayForecastPicture);
 				pbarStatus.Value += 1;

@@ -1007,71 +1007,71 @@ namespace Snipper
 
 				int q = html.IndexOf("5 DAY FORECAST");
 				string day1;
-				string day1TempHiF;
-				string day1TempHiC;
-				string day1TempLowF;
-				string day1TempLowC;
+				string dayTempHiF;
+				string dayTempHiC;
+				string dayTempLowF;
+				string dayTempLowC;
 				int lastPos;
 
-				GetForecastWeather(html, q, out day1, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out lastPos);
+				GetForecastWeather(html, q, out day1, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out lastPos);
 
 				template = template.Replace("{Day1}", day1);
-				template = template.Replace("{Day1TempHiF}", day1TempHiF);
-				template = template.Replace("{Day1TempHiC}", day1TempHiC);
-				template = template.Replace("{Day1TempLowF}", day1TempLowF);
-				template = template.Replace("{Day1TempLowC}", day1TempLowC);
+				template = template.Replace("{Day1TempHiF}", dayTempHiF);
+				template = template.Replace("{Day1TempHiC}", dayTempHiC);
+				template = template.Replace("{Day1TempLowF}", dayTempLowF);
+				template = template.Replace("{Day1TempLowC}", dayTempLowC);
 
 				string forecastImage = GetForecastImage(html, lastPos);
 				template = template.Replace("{Day1Picture}", forecastImage);
 				pbarStatus.Value += 1;
 
 				string day2;
-				GetForecastWeather(html, lastPos, out day2, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out lastPos);
+				GetForecastWeather(html, lastPos, out day2, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out lastPos);
 
 				template = template.Replace("{Day2}", day2);
-				template = template.Replace("{Day2TempHiF}", day1TempHiF);
-				template = template.Replace("{Day2TempHiC}", day1TempHiC);
-				template = template.Replace("{Day2TempLowF}", day1TempLowF);
-				template = template.Replace("{Day2TempLowC}", day1TempLowC);
+				template = template.Replace("{Day2TempHiF}", dayTempHiF);
+				template = template.Replace("{Day2TempHiC}", dayTempHiC);
+				template = template.Replace("{Day2TempLowF}", dayTempLowF);
+				template = template.Replace("{Day2TempLowC}", dayTempLowC);
 
 				forecastImage = GetForecastImage(html, lastPos);
 				template = template.Replace("{Day2Picture}", forecastImage);
 				pbarStatus.Value += 1;
 
 				string day3;
-				GetForecastWeather(html, lastPos, out day3, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out lastPos);
+				GetForecastWeather(html, lastPos, out day3, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out lastPos);
 
 				template = template.Replace("{Day3}", day3);
-				template = template.Replace("{Day3TempHiF}", day1TempHiF);
-				template = template.Replace("{Day3TempHiC}", day1TempHiC);
-				template = template.Replace("{Day3TempLowF}", day1TempLowF);
-				template = template.Replace("{Day3TempLowC}", day1TempLowC);
+				template = template.Replace("{Day3TempHiF}", dayTempHiF);
+				template = template.Replace("{Day3TempHiC}", dayTempHiC);
+				template = template.Replace("{Day3TempLowF}", dayTempLowF);
+				template = template.Replace("{Day3TempLowC}", dayTempLowC);
 
 				forecastImage = GetForecastImage(html, lastPos);
 				template = template.Replace("{Day3Picture}", forecastImage);
 				pbarStatus.Value += 1;
 
 				string day4;
-				GetForecastWeather(html, lastPos, out day4, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out lastPos);
+				GetForecastWeather(html, lastPos, out day4, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out lastPos);
 
 				template = template.Replace("{Day4}", day4);
-				template = template.Replace("{Day4TempHiF}", day1TempHiF);
-				template = template.Replace("{Day4TempHiC}", day1TempHiC);
-				template = template.Replace("{Day4TempLowF}", day1TempLowF);
-				template = template.Replace("{Day4TempLowC}", day1TempLowC);
+				template = template.Replace("{Day4TempHiF}", dayTempHiF);
+				template = template.Replace("{Day4TempHiC}", dayTempHiC);
+				template = template.Replace("{Day4TempLowF}", dayTempLowF);
+				template = template.Replace("{Day4TempLowC}", dayTempLowC);
 
 				forecastImage = GetForecastImage(html, lastPos);
 				template = template.Replace("{Day4Picture}", forecastImage);
 				pbarStatus.Value += 1;
 
 				string day5;
-				GetForecastWeather(html, lastPos, out day5, out day1TempHiF, out day1TempHiC, out day1TempLowF, out day1TempLowC, out lastPos);
+				GetForecastWeather(html, lastPos, out day5, out dayTempHiF, out dayTempHiC, out dayTempLowF, out dayTempLowC, out lastPos);
 
 				template = template.Replace("{Day5}", day5);
-				template = template.Replace("{Day5TempHiF}", day1TempHiF);
-				template = template.Replace("{Day5TempHiC}", day1TempHiC);
-				template = template.Replace("{Day5TempLowF}", day1TempLowF);
-				template = template.Replace("{Day5TempLowC}", day1TempLowC);
+				template = template.Replace("{Day5TempHiF}", dayTempHiF);
+				template = template.Replace("{Day5TempHiC}", dayTempHiC);
+				template = template.Replace("{Day5TempLowF}", dayTempLowF);
+				template = template.Replace("{Day5TempLowC}", dayTempLowC);
 
 				forecastImage = GetForecastImage(html, lastPos);
 				template = template.Replace("{Day5Picture}", forecastImage);

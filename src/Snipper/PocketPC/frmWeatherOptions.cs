@@ -195,15 +195,15 @@ namespace Snipper
 		{
 			try
 			{
-				Config cfg = new Config();
+				Config config = new Config();
 				// Stored settings are loaded first so the save starts from them rather than from a
 				// fresh Config.
-				cfg.LoadConfigSettings();
-				cfg.DownloadWeather = chkGetWeatherWhenDownloading.Checked;
+				config.LoadConfigSettings();
+				config.DownloadWeather = chkGetWeatherWhenDownloading.Checked;
 				// SelectedValue is the City.Code of the chosen city; with nothing selected it is
 				// null and the save ends in the message below.
-				cfg.CNNWeatherCode = cboCities.SelectedValue.ToString();
-				cfg.SaveConfig();
+				config.CNNWeatherCode = cboCities.SelectedValue.ToString();
+				config.SaveConfig();
 			}
 			catch( Exception ex )
 			{
@@ -798,8 +798,8 @@ namespace Snipper
 				cboStates.Enabled = false;
 				cboCities.Enabled = false;
 				ResourceManager resources = new ResourceManager( "Snipper.WeatherCE", this.GetType().Assembly );
-				Config cfg = new Config();
-				cfg.LoadConfigSettings();
+				Config config = new Config();
+				config.LoadConfigSettings();
 
 				// Load all of the resource codes
 				usCodes = resources.GetString( "US" ).Trim();
@@ -834,12 +834,12 @@ namespace Snipper
 				cboUSRegions.Items.Add( "Alaska/Hawaii" );
 				Application.DoEvents();
 
-				chkGetWeatherWhenDownloading.Checked = cfg.DownloadWeather;
-				if( cfg.CNNWeatherCode.Length > 0 )
+				chkGetWeatherWhenDownloading.Checked = config.DownloadWeather;
+				if( config.CNNWeatherCode.Length > 0 )
 				{
 					// A stored code restores the whole selection chain; otherwise the first region
 					// is picked.
-					SelectCity( cfg.CNNWeatherCode );
+					SelectCity( config.CNNWeatherCode );
 				}
 				else
 				{
