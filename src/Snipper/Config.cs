@@ -268,7 +268,7 @@ namespace Snipper
 		{
 			try
 			{
-				string f=Path.Combine(CNNNewsDirectory, ArticleFile);
+				string f=CNNArticlesFile;
 				if (File.Exists(f))
 				{
 					File.Delete(f);

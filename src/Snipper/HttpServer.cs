@@ -57,7 +57,7 @@ namespace Snipper
 		//-----------------------------------------------------------------------
 		public void StartHttpServer()
 		{
-			httpServer = new TcpListener(new System.Net.IPAddress(127 + (0 << 8) + (0 << 16) + (1 << 24)), HttpServerPort);
+			httpServer = new TcpListener(IPAddress.Loopback, HttpServerPort);
 
 			// This must run before HttpServerThread, because AcceptSocket needs a started
 			// listener.

@@ -195,7 +195,7 @@ namespace Snipper
 
 					htmlHeadlines = CreateHTMLHeadlines(newsSections, "JPost");
 
-					string htmlFile = Path.Combine(Config.JPostNewsDirectory, "jpost.htm");
+					string htmlFile = Config.JPostFrontPageFile;
 					parser.StoreNewsFile(htmlHeadlines, htmlFile);
 
 					parser.CopySupportingFiles(Config.JPostSourceDirectory, Config.JPostNewsDirectory);

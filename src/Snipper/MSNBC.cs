@@ -248,8 +248,7 @@ namespace Snipper
 				formattedHTML = allHTML;
 				formattedHTML = CreateHTMLHeadlines(newsSections, "MSNBC");
 
-				string file = Path.Combine(Config.MSNBCNewsDirectory, 
-					"msnbc.htm");
+				string file = Config.MSNBCFrontPageFile;
 				// Characters with no code page 1252 mapping become '?'. The bytes are then read as
 				// UTF-8, which matches the charset declared in the page head.
 				byte[] buffer = Encoding.GetEncoding(1252).GetBytes(formattedHTML);

@@ -277,7 +277,7 @@ namespace Snipper
 		{
 			try
 			{
-				string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperURLs.dat");
+				string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), Config.URLDataFile);
 				if(!File.Exists(fileURLs))
 					return "";
 				StreamReader sr = new StreamReader(fileURLs);
@@ -311,7 +311,7 @@ namespace Snipper
 		{
 			try
 			{
-				string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperURLs.dat");
+				string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), Config.URLDataFile);
 				if(!File.Exists(fileURLs))
 					return "";
 				StreamReader sr = new StreamReader(fileURLs);
@@ -355,7 +355,7 @@ namespace Snipper
 				else
 				{
 					articleID = ProcessHTML.GetRandomFileName();
-					string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperURLs.dat");
+					string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), Config.URLDataFile);
                     StreamWriter sw = new StreamWriter(fileURLs, true);
 					// The readers search for "<<<\r\n", so lines end with "\r\n" on every host.
 					sw.NewLine = "\r\n";
@@ -364,7 +364,7 @@ namespace Snipper
 				}
 				if(newsSectionName.Length > 0)
 				{
-					string fileArticles = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), "SnipperArticles.dat");
+					string fileArticles = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), Config.ArticleFile);
 					StreamWriter sw = new StreamWriter(fileArticles, true);
 					sw.WriteLine(newsSectionName + ";" + articleID.ToString());
 					sw.Close();

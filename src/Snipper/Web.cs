@@ -336,9 +336,7 @@ namespace Snipper
 		//-------------------------------------------------------------------------
 		public void LocalWebResponseThread()
 		{
-			// 16777343 is 0x0100007F in network byte order.
-			IPAddress localAddress = new IPAddress(16777343); //"127.0.0.1"
-			tcpListener = new TcpListener(localAddress, 59501);
+			tcpListener = new TcpListener(IPAddress.Loopback, 59501);
 			try
 			{
 				tcpListener.Start();

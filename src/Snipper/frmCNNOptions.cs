@@ -427,7 +427,7 @@ namespace Snipper
     {
         
 			// Button2 makes "No" the default, so pressing Enter does not delete the cache.
-			DialogResult res = MessageBox.Show("Are you sure you want to delete the CNN cache?", "Snipper", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
+			DialogResult res = MessageBox.Show("Are you sure you want to delete the CNN cache?", frmSnipper.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
 
 			if(res == DialogResult.No)
 				return;
@@ -435,9 +435,9 @@ namespace Snipper
 			// A false result is reported as a partial failure, with some files possibly left
 			// behind.
 			if (Config.DeleteCNNCache() == true)
-				MessageBox.Show("CNN cache successfully deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("CNN cache successfully deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 			else
-				MessageBox.Show("One or more files in the CNN cache could not be deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the CNN cache could not be deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 
     }
 

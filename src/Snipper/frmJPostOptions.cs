@@ -458,20 +458,20 @@ namespace Snipper
 			string message = "Are you sure you want to delete the JPost cache?";
 			// The default button is No, so pressing Enter keeps the cache. The deletion runs at
 			// once and is not undone by Cancel.
-			if (MessageBox.Show(message, "Snipper", 
+			if (MessageBox.Show(message, frmSnipper.MessageBoxTitle, 
 				MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.No)
 				return;
 
 			bool success = Config.DeleteJPostCache();
 			if (success)
 			{
-				MessageBox.Show("JPost cache successfully deleted.", "Snipper", 
+				MessageBox.Show("JPost cache successfully deleted.", frmSnipper.MessageBoxTitle, 
 					MessageBoxButtons.OK, MessageBoxIcon.None);
 			}
 			else
 			{
 				MessageBox.Show("One or more files in the JPost cache could not be deleted.", 
-					"Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+					frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 			}
 		}
 

@@ -375,7 +375,7 @@ namespace Snipper
 		private void btnDeleteCache_Click(object sender, System.EventArgs e)
 		{
 			// Button2 makes No the default, so pressing Enter does not delete the cache.
-			if(MessageBox.Show("Are you sure you want to delete the MSNBC cache?","Snipper",MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button2)==DialogResult.No)
+			if(MessageBox.Show("Are you sure you want to delete the MSNBC cache?",frmSnipper.MessageBoxTitle,MessageBoxButtons.YesNo,MessageBoxIcon.Question,MessageBoxDefaultButton.Button2)==DialogResult.No)
 			{
 				return;
 			}
@@ -383,12 +383,12 @@ namespace Snipper
 			// A false result means at least one cached file could not be deleted.
 			if(Config.DeleteMSNBCCache())
 			{
-				MessageBox.Show("MSNBC cache successfully deleted.","Snipper",MessageBoxButtons.OK,MessageBoxIcon.None,MessageBoxDefaultButton.Button1);
+				MessageBox.Show("MSNBC cache successfully deleted.",frmSnipper.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.None,MessageBoxDefaultButton.Button1);
 
 			}
 			else
 			{
-				MessageBox.Show("One or more files in the MSNBC cache could not be deleted.","Snipper",MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the MSNBC cache could not be deleted.",frmSnipper.MessageBoxTitle,MessageBoxButtons.OK,MessageBoxIcon.Warning,MessageBoxDefaultButton.Button1);
 			}		
 		
 		}

@@ -1220,7 +1220,7 @@ namespace Snipper
 				htmlContent = htmlContent.Replace("{CurrentWeatherPicture}", currentWeatherPicture);
 
 				// Version
-				htmlContent = htmlContent.Replace("{SnipperVersion}", "1.1");
+				htmlContent = htmlContent.Replace("{SnipperVersion}", Config.SnipperVersion);
 
 				// Year
 				string yearText = DateTime.Now.Year.ToString();

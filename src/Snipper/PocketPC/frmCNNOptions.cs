@@ -264,13 +264,13 @@ namespace Snipper
 		private void btnDeleteCache_Click(object sender, System.EventArgs e)
 		{
 			// No is the default button, so a stray confirm keeps the cache.
-			if(MessageBox.Show("Are you sure you want to delete the CNN cache?", "Snipper", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.No)
+			if(MessageBox.Show("Are you sure you want to delete the CNN cache?", frmSnipper.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == System.Windows.Forms.DialogResult.No)
 				return;
 			// A false result means one or more cached files were left in place.
 			if(Config.DeleteCNNCache())
-				MessageBox.Show("CNN cache successfully deleted.", "Snipper");
+				MessageBox.Show("CNN cache successfully deleted.", frmSnipper.MessageBoxTitle);
 			else
-				MessageBox.Show("One or more files in the CNN cache could not be deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the CNN cache could not be deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 		}
 
 		private void chkGetNewsWhenDownloading_CheckStateChanged(object sender, System.EventArgs e)

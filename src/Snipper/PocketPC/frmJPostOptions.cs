@@ -285,14 +285,14 @@ namespace  Snipper
 		{
 			// Button2 makes No the default, so an accidental confirm keeps the cache. Only an
 			// explicit No returns here.
-			if (MessageBox.Show("Are you sure you want to delete the JPost cache?", "Snipper", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == DialogResult.No)
+			if (MessageBox.Show("Are you sure you want to delete the JPost cache?", frmSnipper.MessageBoxTitle, System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question, System.Windows.Forms.MessageBoxDefaultButton.Button2) == DialogResult.No)
 				return;
 			
 			// A false result means at least one cached file was left in place.
 			if (Config.DeleteJPostCache())
-				MessageBox.Show("JPost cache successfully deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("JPost cache successfully deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 			else
-				MessageBox.Show("One or more files in the JPost cache could not be deleted deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the JPost cache could not be deleted deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 		}
 
 		/// <summary>

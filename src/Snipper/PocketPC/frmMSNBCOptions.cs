@@ -151,18 +151,18 @@ namespace Snipper
 		private void btnDeleteCache_Click(object sender, System.EventArgs e)
 		{
 			// Button2 makes No the default, so a stray confirm keeps the cache.
-			if (MessageBox.Show("Are you sure you want to delete the MSNBC cache?", "Snipper", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
+			if (MessageBox.Show("Are you sure you want to delete the MSNBC cache?", frmSnipper.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
 			{
 				return;
 			}
 			// False means at least one cache file was left in place.
 			if (Config.DeleteMSNBCCache())
 			{
-				MessageBox.Show("MSNBC cache successfully deleted.", "Snipper");
+				MessageBox.Show("MSNBC cache successfully deleted.", frmSnipper.MessageBoxTitle);
 			}
 			else
 			{
-				MessageBox.Show("One or more files in the MSNBC cache could not be deleted deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the MSNBC cache could not be deleted deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Exclamation, MessageBoxDefaultButton.Button1);
 			}
 			return;
 		}

@@ -1081,7 +1081,7 @@ namespace Snipper
 				forecastImage = System.IO.Path.GetFileNameWithoutExtension(forecastImage) + ".big" + System.IO.Path.GetExtension(forecastImage);
 				template = template.Replace("{CurrentWeatherPicture}", forecastImage);
 
-				template = template.Replace("{SnipperVersion}", "1.1");
+				template = template.Replace("{SnipperVersion}", Config.SnipperVersion);
 				string year = DateTime.Now.Year.ToString();
 				template = template.Replace("{Year}", year);
 

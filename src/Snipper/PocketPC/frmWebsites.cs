@@ -174,7 +174,7 @@ namespace Snipper
 			catch(Exception ex)
 			{
 				ex.Message.ToString();
-				MessageBox.Show("Problem saving settings", "Snipper");
+				MessageBox.Show("Problem saving settings", frmSnipper.MessageBoxTitle);
 			}
 		}
 		private void btnSave_Click(object sender, System.EventArgs e)
@@ -204,7 +204,7 @@ namespace Snipper
 			}
 			catch
 			{
-				MessageBox.Show("Problem loading settings", "Snipper");
+				MessageBox.Show("Problem loading settings", frmSnipper.MessageBoxTitle);
 				mnuOK.Enabled = false;
 			}
 		}
@@ -234,7 +234,7 @@ namespace Snipper
 		private void btnDeleteCNNCache_Click(object sender, System.EventArgs e)
 		{
 			// Button2 makes No the default, so confirming by reflex keeps the cache.
-			if(MessageBox.Show("Are you sure you want to delete the CNN cache?", "Snipper", MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+			if(MessageBox.Show("Are you sure you want to delete the CNN cache?", frmSnipper.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
 				MessageBoxDefaultButton.Button2)==DialogResult.No)
 			{
 				return;
@@ -242,11 +242,11 @@ namespace Snipper
 			// False means at least one cached file could not be deleted.
 			if(Config.DeleteCNNCache())
 			{
-				MessageBox.Show("CNN cache successfully deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("CNN cache successfully deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 			}
 			else
 			{
-				MessageBox.Show("One or more files in the CNN cache could not be deleted deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the CNN cache could not be deleted deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 		}
 		private void chkCNN_CheckStateChanged(object sender, System.EventArgs e)
@@ -260,18 +260,18 @@ namespace Snipper
 		}
 		private void btnDeleteJPostCache_Click(object sender, System.EventArgs e)
 		{
-			if(MessageBox.Show("Are you sure you want to delete the JPost cache?", "Snipper", MessageBoxButtons.YesNo, MessageBoxIcon.Question,
+			if(MessageBox.Show("Are you sure you want to delete the JPost cache?", frmSnipper.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question,
 				MessageBoxDefaultButton.Button2)==DialogResult.No)
 			{
 				return;
 			}
 			if(Config.DeleteJPostCache())
 			{
-				MessageBox.Show("JPost cache successfully deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("JPost cache successfully deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.None, MessageBoxDefaultButton.Button1);
 			}
 			else
 			{
-				MessageBox.Show("One or more files in the JPost cache could not be deleted deleted.", "Snipper", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
+				MessageBox.Show("One or more files in the JPost cache could not be deleted deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 			}
 		}
 
