@@ -177,9 +177,7 @@ namespace Snipper
 			try
 			{
 				// Keep a copy of the original article.
-				string originalArticle = html;
-				originalArticle = parser.RemoveAllExternalLinks(originalArticle);
-				newsSection.UnformattedArticle = originalArticle;
+				newsSection.UnformattedArticle = parser.RemoveAllExternalLinks(html);
 
 				//****************************************************************
 				// Find the section where the news article resides.

@@ -139,11 +139,7 @@ namespace Snipper
 				
 				if (inStr.Length > 0)
 				{
-					string pass = "";
-					
-					ProcessHTML.GetNewsProviderNewsDirectory(newsProviderType);
-
-					localFile = ProcessHTML.AddUrlToUrlFile(newsProviderType, url, ext, pass) + "." + ext;
+					localFile = ProcessHTML.AddUrlToUrlFile(newsProviderType, url, ext, "") + "." + ext;
 
 					pathAndFilename = Path.Combine(ProcessHTML.GetNewsProviderNewsDirectory(newsProviderType), localFile);
 				}
@@ -256,7 +252,6 @@ namespace Snipper
 
 					StringBuilder inStr = new StringBuilder();
 					StringBuilder outStr = new StringBuilder();
-					new Web();
 					byte[] buffer = new byte[10000];
 
 					Application.DoEvents();
@@ -312,7 +307,7 @@ namespace Snipper
 							switch(string.IsInterned(tok[0]))
 							{
 								case "np" :
-									newsProviderType = ProcessHTML.GetNewsProviderEnumValue(tok[1].ToString());
+									newsProviderType = ProcessHTML.GetNewsProviderEnumValue(tok[1]);
 									break;
 								case "doctype" :
 									ProcessHTML.GetDocumentTypeByName(tok[1]);

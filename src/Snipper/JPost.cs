@@ -130,9 +130,7 @@ namespace Snipper
 			try
 			{
 				// remove all external links first
-				string unformattedArticle = html;
-				unformattedArticle = parser.RemoveAllExternalLinks(unformattedArticle);
-				newsSection.UnformattedArticle = unformattedArticle;
+				newsSection.UnformattedArticle = parser.RemoveAllExternalLinks(html);
 
 				int printerHeadlineStart = html.IndexOf("<P CLASS=\"printer_headline\">");
 

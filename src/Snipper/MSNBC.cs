@@ -171,11 +171,9 @@ namespace Snipper
    			NewsSection newsSection = new NewsSection();
 			try
 			{
-				// The plain copy is taken before the script removal, so it has external links
-				// removed but keeps its script.
-				string unformattedArticle = html;
-				unformattedArticle = parser.RemoveAllExternalLinks(unformattedArticle);
-				newsSection.UnformattedArticle = unformattedArticle;
+				// The plain copy is taken before the script removal below; RemoveAllExternalLinks
+				// strips its graphics, links and scripts.
+				newsSection.UnformattedArticle = parser.RemoveAllExternalLinks(html);
 
 
 				// Only the first script block is removed. The 9 is the length of "</script>".
@@ -225,7 +223,6 @@ namespace Snipper
 
 				Web web = new Web();
 	
-				int docID = 0;
 				// Must be set before ParseHTML, because ReplaceURLs reads it while parsing.
 				this.downloadArticles = downloadArticles;
 
@@ -245,7 +242,6 @@ namespace Snipper
 				}
 
 				// create the top html document
-				formattedHTML = allHTML;
 				formattedHTML = CreateHTMLHeadlines(newsSections, "MSNBC");
 
 				string file = Config.MSNBCFrontPageFile;

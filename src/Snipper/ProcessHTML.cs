@@ -366,7 +366,7 @@ namespace Snipper
 				{
 					string fileArticles = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), Config.ArticleFile);
 					StreamWriter sw = new StreamWriter(fileArticles, true);
-					sw.WriteLine(newsSectionName + ";" + articleID.ToString());
+					sw.WriteLine(newsSectionName + ";" + articleID);
 					sw.Close();
 				}
 				return articleID;
@@ -394,7 +394,7 @@ namespace Snipper
 			}while(t2.Ticks == t1.Ticks);
 			// The cast keeps only the low 32 bits of the tick count.
 			Random rand = new Random((int)t1.Ticks);
-			return Convert.ToUInt32(rand.NextDouble()*(double)UInt32.MaxValue).ToString();
+			return Convert.ToUInt32(rand.NextDouble()*UInt32.MaxValue).ToString();
 		}
 
 		public void StoreNewsFile(string html, string filename)

@@ -243,7 +243,7 @@ namespace Snipper
 		{
 			try
 			{
-				StringReader reader = new StringReader(data.ToString());
+				StringReader reader = new StringReader(data);
 
 				while(true)
 				{
@@ -433,7 +433,6 @@ namespace Snipper
 				{
 					return;
 				}
-				int lims = ServicePointManager.DefaultConnectionLimit;
 				Req = WebRequest.Create("http://127.0.0.1:59501");
 				Resp = Req.GetResponse();
 				ResponseStream = Resp.GetResponseStream();
@@ -784,8 +783,7 @@ namespace Snipper
                 int sCont = utf8.GetChars(buffer, 0, responses, chars, 0);
                 sbContent.Append( chars, 0, sCont );
             }
-            string result = sbContent.ToString();
-            return result;
+            return sbContent.ToString();
 
         }
         catch (Exception ex)

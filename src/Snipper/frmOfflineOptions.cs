@@ -407,13 +407,13 @@ this.ResumeLayout(false);
 				
 				if ((this.optOnceADay.Checked == true) || (this.optTwiceADay.Checked == true))
 				{
-					dtMin = Convert.ToDateTime(config.TimeForFirstDownload);
+					dtMin = config.TimeForFirstDownload;
 					this.cboFirstDownloadTime.Text = dtMin.ToString("hh:mm");
 					this.cboFirstDownloadAmPm.Text = dtMin.ToString("tt");
 					
 					if (this.optTwiceADay.Checked == true)
 					{
-						dtMin = Convert.ToDateTime(config.TimeForSecondDownload);
+						dtMin = config.TimeForSecondDownload;
 						this.cboSecondDownloadTime.Text = dtMin.ToString("hh:mm");
 						this.cboSecondDownloadAmPm.Text = dtMin.ToString("tt");
 					}

@@ -1223,8 +1223,7 @@ namespace Snipper
 				htmlContent = htmlContent.Replace("{SnipperVersion}", Config.SnipperVersion);
 
 				// Year
-				string yearText = DateTime.Now.Year.ToString();
-				htmlContent = htmlContent.Replace("{Year}", yearText);
+				htmlContent = htmlContent.Replace("{Year}", DateTime.Now.Year.ToString());
 				
 				// Write file to folder
 				Directory.CreateDirectory(Config.WeatherDirectory);
@@ -1266,9 +1265,7 @@ namespace Snipper
 
 				// Just get the filename
 				int pos = sResult.LastIndexOf("/") + 1;
-				string results = sResult.Substring(pos);
-
-				return results;
+				return sResult.Substring(pos);
 			}
 			catch (Exception err)
 			{

@@ -548,7 +548,7 @@ namespace Snipper
 							
 							if(stateCode.Length == 0)
 							{
-								MessageBox.Show("Neither a state or country code was found. Check the file: " + Filenames[i].ToString());
+								MessageBox.Show("Neither a state or country code was found. Check the file: " + Filenames[i]);
 							}
 						}
 					}
