@@ -969,7 +969,7 @@ namespace Snipper
 					normalURL = "http://www.cnn.com" + normalURL;
 				}
 
-                string clickabilityURL =
+				string clickabilityURL =
 					"http://cnn.worldnews.printthis.clickability.com/pt/printThis?" +
 					"clickMap=printThis" +
 					"&fb=Y" +

@@ -143,7 +143,7 @@ namespace Snipper
 
 					pathAndFilename = Path.Combine(ProcessHTML.GetNewsProviderNewsDirectory(newsProviderType), localFile);
 				}
-			    else
+				else
 				{
 					// An empty download reports failure through an empty localFile, and nothing is
 					// written.
@@ -285,10 +285,10 @@ namespace Snipper
 						rawData = inStream.ReadLine();
 
 						int pos1;
-                        // Strips the 5 characters of "GET /" and everything from " HTTP/" on,
-                        // which assumes a three-letter method. For example, in "GET /np=CNN&id=42
-                        // HTTP/1.1", pos1 is 17 and Substring(5, 12) gives "np=CNN&id=42".
-                        pos1 = rawData.ToLower().IndexOf(" http/");
+						// Strips the 5 characters of "GET /" and everything from " HTTP/" on,
+						// which assumes a three-letter method. For example, in "GET /np=CNN&id=42
+						// HTTP/1.1", pos1 is 17 and Substring(5, 12) gives "np=CNN&id=42".
+						pos1 = rawData.ToLower().IndexOf(" http/");
 						
 						/* find file name */
 						rawData = rawData.Substring(5, pos1-5);
@@ -704,7 +704,7 @@ namespace Snipper
 			try
 			{
 				string url = "";
-                string downloadDir;
+				string downloadDir;
 				string localHTMLFile;
 				string rawInput;
 				INewsProvider np;

@@ -248,9 +248,9 @@ namespace Snipper
 
 				sb.Append("      <tr>\r\n");
 
-			    // Sections that already start with a cell go in unchanged; the others are wrapped
-			    // in one.
-			    if (!newsSection.HTML.ToLower().StartsWith("<td"))
+				// Sections that already start with a cell go in unchanged; the others are wrapped
+				// in one.
+				if (!newsSection.HTML.ToLower().StartsWith("<td"))
 				{
 					sb.Append("      <td>\r\n");
 				}
@@ -296,7 +296,7 @@ namespace Snipper
 			// download main picture (if needed)
 			if (config.DownloadJPostMainPicture)
 			{
-				 // this is the top picture on main page
+				// this is the top picture on main page
 				try
 				{
 					if (cancel) return newsSections;
@@ -696,10 +696,10 @@ namespace Snipper
 					// href.
 					if (URL.StartsWith("/") || URL.ToLower().StartsWith("http://"))
 					{
-						// replace follwing URL:
-//						http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/ShowFull&cid=1055953403819
-//						with
-//						http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/PrinterFriendly&cid=1055953403819
+						// replace following URL:
+						//     http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/ShowFull&cid=1055953403819
+						// with
+						//     http://www.jpost.com/servlet/Satellite?pagename=JPost/JPArticle/Printer&cid=1055953403819
 
 						newURL = GetJPostPrintURL(ProcessHTML.DocumentTypes.Article, URL, newsSectionName);
 						newsSection.HTML = newsSection.HTML.Substring(0, urlStart) + newURL + newsSection.HTML.Substring(hrefEnd + 1);

@@ -168,7 +168,7 @@ namespace Snipper
 		#region ExtractArticleFromPrintVersion
 		private void ExtractArticleFromPrintVersion(string html)
 		{
-   			NewsSection newsSection = new NewsSection();
+			NewsSection newsSection = new NewsSection();
 			try
 			{
 				// The plain copy is taken before the script removal below; RemoveAllExternalLinks
@@ -354,8 +354,8 @@ namespace Snipper
 			NewsSection newsSection = new NewsSection();
 			newsSections.Clear();
 
-            Config config = new Config();
-            config.LoadConfigSettings();
+			Config config = new Config();
+			config.LoadConfigSettings();
 
 			// The settings are reloaded on every parse.
 			if (config.DownloadMSNBCMainPicture==true)

@@ -52,7 +52,7 @@ namespace Snipper
 		{
 			try
 			{
-                this.RemoveAllGraphicsFromHTML(ref html);
+				this.RemoveAllGraphicsFromHTML(ref html);
 				html = RemoveAttributeFromHTML(html, "href");
 				html = RemoveAllScripts(html);
 				return html;
@@ -264,7 +264,7 @@ namespace Snipper
 			{
 				case "a":
 					return DocumentTypes.Article;
-                case "ns":
+				case "ns":
 					return DocumentTypes.NewsSection;
 			}
 			return DocumentTypes.Article;
@@ -356,7 +356,7 @@ namespace Snipper
 				{
 					articleID = ProcessHTML.GetRandomFileName();
 					string fileURLs = Path.Combine(GetNewsProviderNewsDirectory(newsProviderType), Config.URLDataFile);
-                    StreamWriter sw = new StreamWriter(fileURLs, true);
+					StreamWriter sw = new StreamWriter(fileURLs, true);
 					// The readers search for "<<<\r\n", so lines end with "\r\n" on every host.
 					sw.NewLine = "\r\n";
 					sw.WriteLine(url + ">>>" + articleID + "." + extension + "<<<");
@@ -660,7 +660,7 @@ namespace Snipper
 						// For `<a href="/x">Hi</a>`, the length is 19 and '>' is at 12, so Text is
 						// 19-12-5=2 characters, "Hi".
 						anchor.Text = anchorString.Substring(locLink+1, anchorString.Length - locLink - 5);
-                        anchors.Add(anchor);
+						anchors.Add(anchor);
 					}
 					startPos++;
 				}

@@ -50,7 +50,6 @@ namespace Snipper
 					headers = new Hashtable();
 					int ntries = 3;
 					try
-
 					{
 						for (int c=0;c<ntries;c++)
 						{
@@ -383,7 +382,7 @@ namespace Snipper
 			StringBuilder sbResponse  = new StringBuilder();
 			try
 			{
-				 keys = headers.Keys;
+				keys = headers.Keys;
 				sbResponse.Append("HTTP/1.1 200 OK\r\n");
 				foreach (string key in keys)
 				{
@@ -523,299 +522,298 @@ namespace Snipper
 				Application.DoEvents();
 			}
 		}
-    //-------------------------------------------------------------------------
-    public bool ConnectToTCPServer(string address, int port)
-    {
-        IPEndPoint ep = null;
-        AsyncCallback callback = null;
-        try
-        {
-            IPAddress ipA = null;
-            if (address.ToLower().IndexOf("localhost") >= 0 || address == "127.0.0.1")
-            {
-                ipA = IPAddress.Loopback;
-            }
-            else if (IsAValidIPAddress(address))
-            {
-                ipA = IPAddress.Parse(address);
-            }
-            else
-            {
-                IPHostEntry ipH4 = Dns.GetHostByName(address);
-                ipA = ipH4.AddressList[0];
-            }
-            ep = new IPEndPoint(ipA, port);
-            callback = new AsyncCallback(this.OnConnect);
-            DateTime dtq = System.DateTime.Now;
-            try
+		//-------------------------------------------------------------------------
+		public bool ConnectToTCPServer(string address, int port)
+		{
+			IPEndPoint ep = null;
+			AsyncCallback callback = null;
+			try
+			{
+				IPAddress ipA = null;
+				if (address.ToLower().IndexOf("localhost") >= 0 || address == "127.0.0.1")
+				{
+					ipA = IPAddress.Loopback;
+				}
+				else if (IsAValidIPAddress(address))
+				{
+					ipA = IPAddress.Parse(address);
+				}
+				else
+				{
+					IPHostEntry ipH4 = Dns.GetHostByName(address);
+					ipA = ipH4.AddressList[0];
+				}
+				ep = new IPEndPoint(ipA, port);
+				callback = new AsyncCallback(this.OnConnect);
+				DateTime dtq = System.DateTime.Now;
+				try
+				{
+					this.sock = null;
+					this.sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+					sock.Blocking = true;
+					// Close then returns at once without lingering over unsent data.
+					sock.SetSocketOption(SocketOptionLevel.Socket , SocketOptionName.DontLinger, 1);
+					sock.BeginConnect(ep, callback,sock );
+					DateTime dt = System.DateTime.Now;
+					TimeSpan ts1 ;
+					do
+					{
+						ts1  = System.DateTime.Now - dt;
+						Application.DoEvents();
+					} while (ts1.TotalMilliseconds < 30000 && this.sock.Connected == false) ;
+					if (this.sock.Connected == true)
+					{
+						return true;
+					}
+					return false;
+				}
+				catch(Exception ex)
+				{
+					string mess1 = ex.Message;
+					return false;
+				}
+			}
+			catch (Exception e)
+			{
+				string mess1 = e.Message;
+				return false;
+			}
+		}
+		//-------------------------------------------------------------------------
+		private void OnConnect(IAsyncResult ar)
+		{
+			Socket aclient;
+			aclient = (Socket) ar.AsyncState;
+			try
+			{
+				if (aclient.Connected)
+				{
+					this.SetupRecieveCallback(aclient);
+				}
+			}
+			catch(Exception ex)
+			{
+				string mess1 = ex.Message;
+			}
+		}
 
-            {
-                this.sock = null;
-                this.sock = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
-                sock.Blocking = true;
-                // Close then returns at once without lingering over unsent data.
-                sock.SetSocketOption(SocketOptionLevel.Socket , SocketOptionName.DontLinger, 1);
-                sock.BeginConnect(ep, callback,sock );
-                DateTime dt = System.DateTime.Now;
-                TimeSpan ts1 ;
-                do 
-                {
-                    ts1  = System.DateTime.Now - dt;
-                    Application.DoEvents();
-                } while (ts1.TotalMilliseconds < 30000 && this.sock.Connected == false) ;
-                if (this.sock.Connected == true)
-                {
-                    return true;
-                }
-                return false;
-            }
-            catch(Exception ex)
-            {
-                string mess1 = ex.Message;
-                return false;
-            }
-        }
-        catch (Exception e)
-        {
-            string mess1 = e.Message;
-            return false;
-        }
-    }
-    //-------------------------------------------------------------------------
-    private void OnConnect(IAsyncResult ar)
-    {
-        Socket aclient;
-        aclient = (Socket) ar.AsyncState;
-        try
-        {
-            if (aclient.Connected)
-            {
-                this.SetupRecieveCallback(aclient);
-            }
-        }
-        catch(Exception ex)
-        {
-            string mess1 = ex.Message;
-        }
-    }
+		/// <summary>
+		/// Each finished receive re-arms the next, so only one is pending and data is appended in
+		/// order.
+		/// </summary>
+		private void SetupRecieveCallback(Socket sock)
+		{
+			try
+			{
+				AsyncCallback recieveData = new AsyncCallback(this.OnRecievedData);
+				sock.BeginReceive(receivedDataBuffer, 0, receivedDataBuffer.Length, SocketFlags.None, recieveData, sock);
+			}
+			catch(Exception ex)
+			{
+				string mess1 = ex.Message;
+			}
+		}
+		//-------------------------------------------------------------------------
+		private void OnRecievedData(IAsyncResult ar)
+		{
+			string szData = "";
+			// After close, late callbacks return without touching hostData.
+			if (this.socketClosed == true)
+			{
+				return;
+			}
 
-    /// <summary>
-    /// Each finished receive re-arms the next, so only one is pending and data is appended in
-    /// order.
-    /// </summary>
-    private void SetupRecieveCallback(Socket sock)
-    {
-        try
-        {
-            AsyncCallback recieveData = new AsyncCallback(this.OnRecievedData);
-            sock.BeginReceive(receivedDataBuffer, 0, receivedDataBuffer.Length, SocketFlags.None, recieveData, sock);
-        }
-        catch(Exception ex)
-        {
-            string mess1 = ex.Message;
-        }
-    }
-    //-------------------------------------------------------------------------
-    private void OnRecievedData(IAsyncResult ar)
-    {
-        string szData = "";
-        // After close, late callbacks return without touching hostData.
-        if (this.socketClosed == true)
-        {
-            return;
-        }
+			Socket sock = (Socket)ar.AsyncState;
+			try
+			{
+				int nBytesRec = sock.EndReceive(ar);
+				if (nBytesRec > 0)
+				{
+					szData = Encoding.GetEncoding(1252).GetString(receivedDataBuffer, 0, nBytesRec);
+					hostData.Append(szData);
+					SetupRecieveCallback(sock);
+				}
+				else
+				{
+					// Zero bytes means the peer closed. socketClosed ends GetResource's wait.
+					sock.Shutdown(SocketShutdown.Both);
+					sock.Close();
+					this.socketClosed = true;
+				}
+			}
+			catch(Exception ex)
+			{
+				string mess1 = ex.Message;
+			}
+		}
+		//-------------------------------------------------------------------------
+		public void SendMessage(string message)
+		{
+			try
+			{
+				if (this.sock.Connected == false)
+				{
+					return;
+				}
+				Byte[] outdata;
+				outdata = Encoding.GetEncoding(1252).GetBytes(message);
+				sock.Send(outdata, outdata.Length, 0);
+			}
+			catch(Exception ex)
+			{
+				string mess1 = ex.Message;
+			}
+		}
 
-        Socket sock = (Socket)ar.AsyncState;
-        try
-        {
-            int nBytesRec = sock.EndReceive(ar);
-            if (nBytesRec > 0)
-            {
-                szData = Encoding.GetEncoding(1252).GetString(receivedDataBuffer, 0, nBytesRec);
-                hostData.Append(szData);
-                SetupRecieveCallback(sock);
-            }
-            else
-            {
-                // Zero bytes means the peer closed. socketClosed ends GetResource's wait.
-                sock.Shutdown(SocketShutdown.Both);
-                sock.Close();
-                this.socketClosed = true;
-            }
-        }
-        catch(Exception ex)
-        {
-            string mess1 = ex.Message;
-        }
-    }
-    //-------------------------------------------------------------------------
-    public void SendMessage(string message)
-    {
-        try
-        {
-            if (this.sock.Connected == false)
-            {
-                return;
-            }
-            Byte[] outdata;
-            outdata = Encoding.GetEncoding(1252).GetBytes(message);
-            sock.Send(outdata, outdata.Length, 0);
-        }
-        catch(Exception ex)
-        {
-            string mess1 = ex.Message;
-        }
-    }
+		//-------------------------------------------------------------------------
+		public void CloseConnection()
+		{
+			try
+			{
+				sock.Shutdown(SocketShutdown.Both);
+				sock.Close();
+				// Also makes pending receive callbacks return early.
+				this.socketClosed = true;
+			}
+			catch(Exception ex)
+			{
+				string mess1 = ex.Message;
+			}
+		}
 
-    //-------------------------------------------------------------------------
-    public void CloseConnection()
-    {
-        try 
-        {
-            sock.Shutdown(SocketShutdown.Both);
-            sock.Close();
-            // Also makes pending receive callbacks return early.
-            this.socketClosed = true;
-        }
-        catch(Exception ex)
-        {
-            string mess1 = ex.Message;
-        }
-    }
+		//-------------------------------------------------------------------------
+		public bool IsAValidIPAddress(string ipAddress)
+		{
+			string IPs = ipAddress;
 
-    //-------------------------------------------------------------------------
-    public bool IsAValidIPAddress(string ipAddress)
-    {
-        string IPs = ipAddress;
+			string[] octets = IPs.Split(new char[] {'.'});
+			if (octets.Length != 4)
+			{
+				return false;
+			}
+			for (int i=0; i<4; i++)
+			{
+				int j;
+				try
+				{
+					j = Convert.ToInt32(octets[i]);
+					if (j < 0 || j > 255)
+					{
+						return false;
+					}
+				}
+				catch
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+		//-------------------------------------------------------------------------
+		public bool IsAValidPort(string port)
+		{
+			try
+			{
+				int i=Convert.ToInt32(port);
+				if (i < 0 || i > 65535)
+				{
+					return false;
+				}
+			}
+			catch
+			{
+				return false;
+			}
+			return true;
+		}
+		//-------------------------------------------------------------------------
+		public string GetWebContent(string url)
+		{
+			WebRequest webRequest = null;
+			WebResponse webResponse = null;
+			Stream inputStream = null;
+			try
+			{
+				StringBuilder sbContent = new StringBuilder();
 
-        string[] octets = IPs.Split(new char[] {'.'});
-        if (octets.Length != 4)
-        {
-            return false;
-        }
-        for (int i=0; i<4; i++)
-        {
-            int j;
-            try
-            {
-                j = Convert.ToInt32(octets[i]);
-                if (j < 0 || j > 255)
-                {
-                    return false;
-                }
-            }
-            catch
-            {
-                return false;
-            }
-        }
-        return true;
-    }
-    //-------------------------------------------------------------------------
-    public bool IsAValidPort(string port)
-    {
-        try
-        {
-            int i=Convert.ToInt32(port);
-            if (i < 0 || i > 65535)
-            {
-                return false;
-            }
-        }
-        catch
-        {
-            return false;
-        }
-        return true;
-    }
-    //-------------------------------------------------------------------------
-    public string GetWebContent(string url)
-    {
-        WebRequest webRequest = null;
-        WebResponse webResponse = null; 
-        Stream inputStream = null; 
-        try
-        {
-            StringBuilder sbContent = new StringBuilder();
+				Byte[] buffer = new Byte[10000] ;
+				// One decoder for the whole reply keeps a character split between two reads whole.
+				Decoder utf8 = Encoding.UTF8.GetDecoder();
+				char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
+				int responses;
+				for (int y=0; y<5;y++)
+				{
+					for (int x=0; x<5;x++)
+					{
+						try
+						{
+							webRequest = WebRequest.Create(url);
+							break;
+						}
+						catch (Exception ex)
+						{
+							string mess1 = ex.Message;
+						}
+						WaitSomeMilliseconds(3000);
+					}
+					// The timeout is in milliseconds, so 10 s per attempt.
+					webRequest.Timeout = 10000;
+					try
+					{
+						webResponse = webRequest.GetResponse();
+						break;
+					}
+					catch (Exception ex)
+					{
+						string mess1 = ex.Message;
+					}
+					WaitSomeMilliseconds(3000);
+				}
+				inputStream = webResponse.GetResponseStream();
 
-            Byte[] buffer = new Byte[10000] ;
-            // One decoder for the whole reply keeps a character split between two reads whole.
-            Decoder utf8 = Encoding.UTF8.GetDecoder();
-            char[] chars = new char[Encoding.UTF8.GetMaxCharCount(buffer.Length)];
-            int responses;
-            for (int y=0; y<5;y++)
-            {
-                for (int x=0; x<5;x++)
-                {
-                    try 
-                    {
-                        webRequest = WebRequest.Create(url);
-                        break;
-                    }
-                    catch (Exception ex)
-                    {
-                        string mess1 = ex.Message;
-                    }
-                    WaitSomeMilliseconds(3000);
-                }
-                // The timeout is in milliseconds, so 10 s per attempt.
-                webRequest.Timeout = 10000;
-                try
-                {
-                    webResponse = webRequest.GetResponse();
-                    break;
-                }
-                catch (Exception ex)
-                {
-                    string mess1 = ex.Message;
-                }
-                WaitSomeMilliseconds(3000);
-            }
-            inputStream = webResponse.GetResponseStream();
+				while(true)
+				{
+					responses = inputStream.Read( buffer, 0, buffer.Length );
+					if (responses == 0)
+					{
+						break;
+					}
+					int sCont = utf8.GetChars(buffer, 0, responses, chars, 0);
+					sbContent.Append( chars, 0, sCont );
+				}
+				return sbContent.ToString();
 
-            while(true) 
-            {
-                responses = inputStream.Read( buffer, 0, buffer.Length );
-                if (responses == 0)
-                {
-                    break;
-                }
-                int sCont = utf8.GetChars(buffer, 0, responses, chars, 0);
-                sbContent.Append( chars, 0, sCont );
-            }
-            return sbContent.ToString();
-
-        }
-        catch (Exception ex)
-        {
-            string mess1 = ex.Message;
-            return "";
-        }
-        finally
-        {
-            try
-            {
-                if (webRequest != null)
-                {
-                    webRequest.Abort();
-                }
-                if (webResponse != null)
-                {
-                    webResponse.Close();
-                }
-                if (inputStream != null)
-                {
-                    inputStream.Close();
-                }
-            }
-            catch
-            {
-            }
-        }
-    }
-    private byte[] receivedDataBuffer = new byte[1024];
-    private Socket sock = null;
-    private bool socketClosed = false;
-    private StringBuilder hostData = new StringBuilder() ;
-}
+			}
+			catch (Exception ex)
+			{
+				string mess1 = ex.Message;
+				return "";
+			}
+			finally
+			{
+				try
+				{
+					if (webRequest != null)
+					{
+						webRequest.Abort();
+					}
+					if (webResponse != null)
+					{
+						webResponse.Close();
+					}
+					if (inputStream != null)
+					{
+						inputStream.Close();
+					}
+				}
+				catch
+				{
+				}
+			}
+		}
+		private byte[] receivedDataBuffer = new byte[1024];
+		private Socket sock = null;
+		private bool socketClosed = false;
+		private StringBuilder hostData = new StringBuilder() ;
+	}
 }

@@ -12,30 +12,30 @@ namespace Snipper
 	public class frmCNNOptions : System.Windows.Forms.Form
 	{
 		private System.Windows.Forms.CheckBox chkGetNewsWhenDownloading;
-      private System.Windows.Forms.PictureBox picNewsWebsiteLogo;
-      private System.Windows.Forms.CheckBox chkDownloadMainPicture;
-    private System.Windows.Forms.TabControl tabOptions;
-    
-    private System.Windows.Forms.Button btnOK;
-    private System.Windows.Forms.Button btnCancel;
-    private System.Windows.Forms.TabPage tabWebsite;
-			private System.Windows.Forms.CheckBox chkDownloadBusiness;
-			private System.Windows.Forms.CheckBox chkDownloadSports;
-			private System.Windows.Forms.CheckBox chkDownloadEducation;
-			private System.Windows.Forms.CheckBox chkDownloadTravel;
-			private System.Windows.Forms.CheckBox chkDownloadScience;
-			private System.Windows.Forms.CheckBox chkDownloadHealth;
-			private System.Windows.Forms.CheckBox chkDownloadLaw;
-			private System.Windows.Forms.CheckBox chkDownloadPolitics;
-			private System.Windows.Forms.CheckBox chkDownloadEntertainment;
-			private System.Windows.Forms.CheckBox chkDownloadTechnology;
-			private System.Windows.Forms.CheckBox chkDownloadWorld;
-			private System.Windows.Forms.CheckBox chkDownloadUS;
-			private System.Windows.Forms.Label lblDownloadArticles;
-			private System.Windows.Forms.CheckBox chkDownloadTopNews;
-			private System.Windows.Forms.TabPage tabOffline;
-			private System.Windows.Forms.Button btnDeleteCache;
-    private System.ComponentModel.Container components = null;
+		private System.Windows.Forms.PictureBox picNewsWebsiteLogo;
+		private System.Windows.Forms.CheckBox chkDownloadMainPicture;
+		private System.Windows.Forms.TabControl tabOptions;
+
+		private System.Windows.Forms.Button btnOK;
+		private System.Windows.Forms.Button btnCancel;
+		private System.Windows.Forms.TabPage tabWebsite;
+		private System.Windows.Forms.CheckBox chkDownloadBusiness;
+		private System.Windows.Forms.CheckBox chkDownloadSports;
+		private System.Windows.Forms.CheckBox chkDownloadEducation;
+		private System.Windows.Forms.CheckBox chkDownloadTravel;
+		private System.Windows.Forms.CheckBox chkDownloadScience;
+		private System.Windows.Forms.CheckBox chkDownloadHealth;
+		private System.Windows.Forms.CheckBox chkDownloadLaw;
+		private System.Windows.Forms.CheckBox chkDownloadPolitics;
+		private System.Windows.Forms.CheckBox chkDownloadEntertainment;
+		private System.Windows.Forms.CheckBox chkDownloadTechnology;
+		private System.Windows.Forms.CheckBox chkDownloadWorld;
+		private System.Windows.Forms.CheckBox chkDownloadUS;
+		private System.Windows.Forms.Label lblDownloadArticles;
+		private System.Windows.Forms.CheckBox chkDownloadTopNews;
+		private System.Windows.Forms.TabPage tabOffline;
+		private System.Windows.Forms.Button btnDeleteCache;
+		private System.ComponentModel.Container components = null;
 
 		public frmCNNOptions()
 		{
@@ -55,7 +55,7 @@ namespace Snipper
 				}
 
 			}
-            base.Dispose(disposing);
+			base.Dispose(disposing);
 		}
 
 		#region Windows Form Designer generated code
@@ -65,13 +65,13 @@ namespace Snipper
 		/// </summary>
 		private void InitializeComponent()
 		{
-      System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(frmCNNOptions));
-      this.tabOptions = new System.Windows.Forms.TabControl();
-      this.tabWebsite = new System.Windows.Forms.TabPage();
-      this.btnDeleteCache = new System.Windows.Forms.Button();
+			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(frmCNNOptions));
+			this.tabOptions = new System.Windows.Forms.TabControl();
+			this.tabWebsite = new System.Windows.Forms.TabPage();
+			this.btnDeleteCache = new System.Windows.Forms.Button();
 			this.chkDownloadMainPicture = new System.Windows.Forms.CheckBox();
-      this.chkGetNewsWhenDownloading = new System.Windows.Forms.CheckBox();
-      this.picNewsWebsiteLogo = new System.Windows.Forms.PictureBox();
+			this.chkGetNewsWhenDownloading = new System.Windows.Forms.CheckBox();
+			this.picNewsWebsiteLogo = new System.Windows.Forms.PictureBox();
 			this.tabOffline = new System.Windows.Forms.TabPage();
 			this.chkDownloadBusiness = new System.Windows.Forms.CheckBox();
 			this.chkDownloadSports = new System.Windows.Forms.CheckBox();
@@ -87,35 +87,35 @@ namespace Snipper
 			this.chkDownloadUS = new System.Windows.Forms.CheckBox();
 			this.lblDownloadArticles = new System.Windows.Forms.Label();
 			this.chkDownloadTopNews = new System.Windows.Forms.CheckBox();
-      this.btnOK = new System.Windows.Forms.Button();
-      this.btnCancel = new System.Windows.Forms.Button();
-      this.tabOptions.SuspendLayout();
-      this.tabWebsite.SuspendLayout();
+			this.btnOK = new System.Windows.Forms.Button();
+			this.btnCancel = new System.Windows.Forms.Button();
+			this.tabOptions.SuspendLayout();
+			this.tabWebsite.SuspendLayout();
 			this.tabOffline.SuspendLayout();
 			this.SuspendLayout();
-      // 
-      // tabOptions
-      // 
-      this.tabOptions.Controls.Add(this.tabWebsite);
-      this.tabOptions.Controls.Add(this.tabOffline);
-      this.tabOptions.Location = new System.Drawing.Point(0, 0);
-      this.tabOptions.Name = "tabOptions";
-      this.tabOptions.SelectedIndex = 0;
-      this.tabOptions.Size = new System.Drawing.Size(240, 268);
-      this.tabOptions.TabIndex = 0;
-      // 
-      // tabWebsite
-      // 
-      this.tabWebsite.BackColor = System.Drawing.Color.White;
-      this.tabWebsite.Controls.Add(this.btnDeleteCache);
-      this.tabWebsite.Controls.Add(this.chkDownloadMainPicture);
-      this.tabWebsite.Controls.Add(this.chkGetNewsWhenDownloading);
-      this.tabWebsite.Controls.Add(this.picNewsWebsiteLogo);
-      this.tabWebsite.Location = new System.Drawing.Point(4, 22);
-      this.tabWebsite.Name = "tabWebsite";
-      this.tabWebsite.Size = new System.Drawing.Size(232, 242);
-      this.tabWebsite.TabIndex = 0;
-      this.tabWebsite.Text = "Website";
+			//
+			// tabOptions
+			//
+			this.tabOptions.Controls.Add(this.tabWebsite);
+			this.tabOptions.Controls.Add(this.tabOffline);
+			this.tabOptions.Location = new System.Drawing.Point(0, 0);
+			this.tabOptions.Name = "tabOptions";
+			this.tabOptions.SelectedIndex = 0;
+			this.tabOptions.Size = new System.Drawing.Size(240, 268);
+			this.tabOptions.TabIndex = 0;
+			//
+			// tabWebsite
+			//
+			this.tabWebsite.BackColor = System.Drawing.Color.White;
+			this.tabWebsite.Controls.Add(this.btnDeleteCache);
+			this.tabWebsite.Controls.Add(this.chkDownloadMainPicture);
+			this.tabWebsite.Controls.Add(this.chkGetNewsWhenDownloading);
+			this.tabWebsite.Controls.Add(this.picNewsWebsiteLogo);
+			this.tabWebsite.Location = new System.Drawing.Point(4, 22);
+			this.tabWebsite.Name = "tabWebsite";
+			this.tabWebsite.Size = new System.Drawing.Size(232, 242);
+			this.tabWebsite.TabIndex = 0;
+			this.tabWebsite.Text = "Website";
 			// 
 			// tabOffline
 			// 
@@ -263,74 +263,74 @@ namespace Snipper
 			// 
 			// chkGetNewsWhenDownloading
 			// 
-      this.chkGetNewsWhenDownloading.Checked = true;
-      this.chkGetNewsWhenDownloading.CheckState = System.Windows.Forms.CheckState.Checked;
-      this.chkGetNewsWhenDownloading.Location = new System.Drawing.Point(16, 40);
-      this.chkGetNewsWhenDownloading.Name = "chkGetNewsWhenDownloading";
-      this.chkGetNewsWhenDownloading.Size = new System.Drawing.Size(200, 16);
-      this.chkGetNewsWhenDownloading.TabIndex = 13;
-      this.chkGetNewsWhenDownloading.Text = "Get news when downloading";
-      this.chkGetNewsWhenDownloading.CheckedChanged += new System.EventHandler(this.chkGetNewsWhenDownloading_CheckedChanged);
-      // 
-      // picNewsWebsiteLogo
-      // 
-    this.picNewsWebsiteLogo.Image = ((System.Drawing.Image)(resources.GetObject("picNewsWebsiteLogo.Image")));
-    this.picNewsWebsiteLogo.Location = new System.Drawing.Point(8, 8);
-    this.picNewsWebsiteLogo.Name = "picNewsWebsiteLogo";
-    this.picNewsWebsiteLogo.Size = new System.Drawing.Size(88, 24);
-    this.picNewsWebsiteLogo.TabIndex = 10;
-    this.picNewsWebsiteLogo.TabStop = false;
-    // 
-    // btnOK
-    // 
-    this.btnOK.BackColor = System.Drawing.SystemColors.ControlLight;
-    this.btnOK.Location = new System.Drawing.Point(8, 272);
-    this.btnOK.Name = "btnOK";
-    this.btnOK.Size = new System.Drawing.Size(72, 24);
-    this.btnOK.TabIndex = 1;
-    this.btnOK.Text = "&OK";
-    this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
-    // 
-    // btnDeleteCache
-    // 
-    this.btnDeleteCache.BackColor = System.Drawing.SystemColors.Control;
-    this.btnDeleteCache.Location = new System.Drawing.Point(64, 104);
-    this.btnDeleteCache.Name = "btnDeleteCache";
-    this.btnDeleteCache.Size = new System.Drawing.Size(104, 32);
-    this.btnDeleteCache.TabIndex = 16;
-    this.btnDeleteCache.Text = "Delete Cache";
-    this.btnDeleteCache.Click += new System.EventHandler(this.btnDeleteCache_Click);
-    // 
-    // btnCancel
-    // 
-    this.btnCancel.BackColor = System.Drawing.SystemColors.ControlLight;
-    this.btnCancel.Location = new System.Drawing.Point(88, 272);
-    this.btnCancel.Name = "btnCancel";
-    this.btnCancel.Size = new System.Drawing.Size(72, 24);
-    this.btnCancel.TabIndex = 2;
-    this.btnCancel.Text = "&Cancel";
-    this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
-    // 
-    // frmCNNOptions
-    // 
-    this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-    this.BackColor = System.Drawing.Color.White;
-    this.ClientSize = new System.Drawing.Size(238, 303);
-    this.ControlBox = false;
-    this.Controls.Add(this.btnCancel);
-    this.Controls.Add(this.btnOK);
-    this.Controls.Add(this.tabOptions);
-    this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-    this.MaximizeBox = false;
-    this.MinimizeBox = false;
-    this.Name = "frmCNNOptions";
-    this.ShowInTaskbar = false;
-    this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
-    this.Text = "CNN";
-    this.Closing += new System.ComponentModel.CancelEventHandler(this.frmCNNOptions_Closing);
-    this.Load += new System.EventHandler(this.frmCNNOptions_Load);
-    this.tabOptions.ResumeLayout(false);
-    this.tabWebsite.ResumeLayout(false);
+			this.chkGetNewsWhenDownloading.Checked = true;
+			this.chkGetNewsWhenDownloading.CheckState = System.Windows.Forms.CheckState.Checked;
+			this.chkGetNewsWhenDownloading.Location = new System.Drawing.Point(16, 40);
+			this.chkGetNewsWhenDownloading.Name = "chkGetNewsWhenDownloading";
+			this.chkGetNewsWhenDownloading.Size = new System.Drawing.Size(200, 16);
+			this.chkGetNewsWhenDownloading.TabIndex = 13;
+			this.chkGetNewsWhenDownloading.Text = "Get news when downloading";
+			this.chkGetNewsWhenDownloading.CheckedChanged += new System.EventHandler(this.chkGetNewsWhenDownloading_CheckedChanged);
+			//
+			// picNewsWebsiteLogo
+			//
+			this.picNewsWebsiteLogo.Image = ((System.Drawing.Image)(resources.GetObject("picNewsWebsiteLogo.Image")));
+			this.picNewsWebsiteLogo.Location = new System.Drawing.Point(8, 8);
+			this.picNewsWebsiteLogo.Name = "picNewsWebsiteLogo";
+			this.picNewsWebsiteLogo.Size = new System.Drawing.Size(88, 24);
+			this.picNewsWebsiteLogo.TabIndex = 10;
+			this.picNewsWebsiteLogo.TabStop = false;
+			//
+			// btnOK
+			//
+			this.btnOK.BackColor = System.Drawing.SystemColors.ControlLight;
+			this.btnOK.Location = new System.Drawing.Point(8, 272);
+			this.btnOK.Name = "btnOK";
+			this.btnOK.Size = new System.Drawing.Size(72, 24);
+			this.btnOK.TabIndex = 1;
+			this.btnOK.Text = "&OK";
+			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+			//
+			// btnDeleteCache
+			//
+			this.btnDeleteCache.BackColor = System.Drawing.SystemColors.Control;
+			this.btnDeleteCache.Location = new System.Drawing.Point(64, 104);
+			this.btnDeleteCache.Name = "btnDeleteCache";
+			this.btnDeleteCache.Size = new System.Drawing.Size(104, 32);
+			this.btnDeleteCache.TabIndex = 16;
+			this.btnDeleteCache.Text = "Delete Cache";
+			this.btnDeleteCache.Click += new System.EventHandler(this.btnDeleteCache_Click);
+			//
+			// btnCancel
+			//
+			this.btnCancel.BackColor = System.Drawing.SystemColors.ControlLight;
+			this.btnCancel.Location = new System.Drawing.Point(88, 272);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.Size = new System.Drawing.Size(72, 24);
+			this.btnCancel.TabIndex = 2;
+			this.btnCancel.Text = "&Cancel";
+			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+			//
+			// frmCNNOptions
+			//
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.BackColor = System.Drawing.Color.White;
+			this.ClientSize = new System.Drawing.Size(238, 303);
+			this.ControlBox = false;
+			this.Controls.Add(this.btnCancel);
+			this.Controls.Add(this.btnOK);
+			this.Controls.Add(this.tabOptions);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "frmCNNOptions";
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;
+			this.Text = "CNN";
+			this.Closing += new System.ComponentModel.CancelEventHandler(this.frmCNNOptions_Closing);
+			this.Load += new System.EventHandler(this.frmCNNOptions_Load);
+			this.tabOptions.ResumeLayout(false);
+			this.tabWebsite.ResumeLayout(false);
 			this.tabOffline.ResumeLayout(false);
 			this.ResumeLayout(false);
 
@@ -342,9 +342,9 @@ namespace Snipper
 			try 
 			{
 				Config config = new Config();
-        // Loads the stored settings first, so values this dialog does not edit are written back
-        // unchanged by SaveConfig.
-        config.LoadConfigSettings();
+				// Loads the stored settings first, so values this dialog does not edit are written back
+				// unchanged by SaveConfig.
+				config.LoadConfigSettings();
 
 				// Each line here must stay paired with the matching assignment in
 				// frmCNNOptions_Load, or a setting will not round-trip.
@@ -368,15 +368,15 @@ namespace Snipper
 			}
 			catch(Exception ex)
 			{
-        string message = ex.Message;
+				string message = ex.Message;
 				MessageBox.Show("Problem saving settings");
 			}
-    }
+		}
 
-    private void btnSave_Click(object sender, System.EventArgs e)
-    {
-      SaveSettings();
-    }
+		private void btnSave_Click(object sender, System.EventArgs e)
+		{
+			SaveSettings();
+		}
 
     
 
@@ -385,9 +385,9 @@ namespace Snipper
 			try 
 			{
 				Config config = new Config();
-        // Setting this first fires CheckedChanged, so the picture box's enabled state follows the
-        // loaded value before that box is filled.
-        config.LoadConfigSettings();
+				// Setting this first fires CheckedChanged, so the picture box's enabled state follows the
+				// loaded value before that box is filled.
+				config.LoadConfigSettings();
 
 				chkGetNewsWhenDownloading.Checked = config.UseCNN;
 				chkDownloadMainPicture.Checked = config.DownloadCNNMainPicture;
@@ -423,8 +423,8 @@ namespace Snipper
 			this.Close();
 		}
 
-    private void btnDeleteCache_Click(object sender, System.EventArgs e)
-    {
+		private void btnDeleteCache_Click(object sender, System.EventArgs e)
+		{
         
 			// Button2 makes "No" the default, so pressing Enter does not delete the cache.
 			DialogResult res = MessageBox.Show("Are you sure you want to delete the CNN cache?", frmSnipper.MessageBoxTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2);
@@ -439,7 +439,7 @@ namespace Snipper
 			else
 				MessageBox.Show("One or more files in the CNN cache could not be deleted.", frmSnipper.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
 
-    }
+		}
 
 		private void chkGetNewsWhenDownloading_CheckedChanged(object sender, System.EventArgs e)
 		{

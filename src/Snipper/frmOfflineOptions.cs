@@ -49,210 +49,210 @@ namespace Snipper
 			base.Dispose( disposing );
 		}
 
-private void InitializeComponent()
-{
-this.chkEnableOfflineDownloading = new System.Windows.Forms.CheckBox();
-this.optEverySomeManyHours = new System.Windows.Forms.RadioButton();
-this.cboHours = new System.Windows.Forms.ComboBox();
-this.lblHours = new System.Windows.Forms.Label();
-this.optOnceADay = new System.Windows.Forms.RadioButton();
-this.cboSecondDownloadTime = new System.Windows.Forms.ComboBox();
-this.cboSecondDownloadAmPm = new System.Windows.Forms.ComboBox();
-this.optTwiceADay = new System.Windows.Forms.RadioButton();
-this.cboFirstDownloadAmPm = new System.Windows.Forms.ComboBox();
-this.cboFirstDownloadTime = new System.Windows.Forms.ComboBox();
-this.lblFirstDownload = new System.Windows.Forms.Label();
-this.lblSecondDownload = new System.Windows.Forms.Label();
-this.btnCancel = new System.Windows.Forms.Button();
-this.btnOK = new System.Windows.Forms.Button();
-this.SuspendLayout();
-// 
-// chkEnableOfflineDownloading
-// 
-this.chkEnableOfflineDownloading.Location = new System.Drawing.Point(16, 16);
-this.chkEnableOfflineDownloading.Name = "chkEnableOfflineDownloading";
-this.chkEnableOfflineDownloading.Size = new System.Drawing.Size(200, 16);
-this.chkEnableOfflineDownloading.TabIndex = 0;
-this.chkEnableOfflineDownloading.Text = "Enable downloading for offline";
-this.chkEnableOfflineDownloading.CheckedChanged += new System.EventHandler(this.chkEnableOfflineDownloading_CheckedChanged);
-// 
-// optEverySomeManyHours
-// 
-this.optEverySomeManyHours.Checked = true;
-this.optEverySomeManyHours.Location = new System.Drawing.Point(16, 46);
-this.optEverySomeManyHours.Name = "optEverySomeManyHours";
-this.optEverySomeManyHours.Size = new System.Drawing.Size(64, 24);
-this.optEverySomeManyHours.TabIndex = 1;
-this.optEverySomeManyHours.TabStop = true;
-this.optEverySomeManyHours.Text = "Every";
-this.optEverySomeManyHours.CheckedChanged += new System.EventHandler(this.optEverySomeManyHours_CheckedChanged);
-// 
-// cboHours
-// 
-this.cboHours.Items.AddRange(new object[] {
-    "1",
-    "2",
-    "3",
-    "4",
-    "5",
-    "6",
-    "7",
-    "8",
-    "9",
-    "10",
-    "11",
-    "12",
-    "13",
-    "14",
-    "15",
-    "16",
-    "17",
-    "18",
-    "19",
-    "20",
-    "21",
-    "22",
-    "23",
-    "24"
-});
-this.cboHours.Location = new System.Drawing.Point(72, 48);
-this.cboHours.Name = "cboHours";
-this.cboHours.Size = new System.Drawing.Size(40, 21);
-this.cboHours.TabIndex = 2;
-this.cboHours.Text = "12";
-// 
-// lblHours
-// 
-this.lblHours.Location = new System.Drawing.Point(120, 50);
-this.lblHours.Name = "lblHours";
-this.lblHours.Size = new System.Drawing.Size(64, 16);
-this.lblHours.TabIndex = 3;
-this.lblHours.Text = "hours";
-// 
-// optOnceADay
-// 
-this.optOnceADay.Location = new System.Drawing.Point(16, 80);
-this.optOnceADay.Name = "optOnceADay";
-this.optOnceADay.Size = new System.Drawing.Size(80, 16);
-this.optOnceADay.TabIndex = 4;
-this.optOnceADay.Text = "Once a day";
-this.optOnceADay.CheckedChanged += new System.EventHandler(this.optOnceADay_CheckedChanged);
-// 
-// cboSecondDownloadTime
-// 
-this.cboSecondDownloadTime.Location = new System.Drawing.Point(120, 176);
-this.cboSecondDownloadTime.Name = "cboSecondDownloadTime";
-this.cboSecondDownloadTime.Size = new System.Drawing.Size(56, 21);
-this.cboSecondDownloadTime.TabIndex = 10;
-this.cboSecondDownloadTime.Text = "06:00";
-// 
-// cboSecondDownloadAmPm
-// 
-this.cboSecondDownloadAmPm.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-this.cboSecondDownloadAmPm.Items.AddRange(new object[] {
-    "am",
-    "pm"
-});
-this.cboSecondDownloadAmPm.Location = new System.Drawing.Point(184, 176);
-this.cboSecondDownloadAmPm.Name = "cboSecondDownloadAmPm";
-this.cboSecondDownloadAmPm.Size = new System.Drawing.Size(40, 21);
-this.cboSecondDownloadAmPm.TabIndex = 11;
-// 
-// optTwiceADay
-// 
-this.optTwiceADay.Location = new System.Drawing.Point(16, 112);
-this.optTwiceADay.Name = "optTwiceADay";
-this.optTwiceADay.Size = new System.Drawing.Size(96, 16);
-this.optTwiceADay.TabIndex = 5;
-this.optTwiceADay.Text = "Twice a day";
-this.optTwiceADay.CheckedChanged += new System.EventHandler(this.optTwiceADay_CheckedChanged);
-// 
-// cboFirstDownloadAmPm
-// 
-this.cboFirstDownloadAmPm.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-this.cboFirstDownloadAmPm.Items.AddRange(new object[] {
-    "am",
-    "pm"
-});
-this.cboFirstDownloadAmPm.Location = new System.Drawing.Point(184, 144);
-this.cboFirstDownloadAmPm.Name = "cboFirstDownloadAmPm";
-this.cboFirstDownloadAmPm.Size = new System.Drawing.Size(40, 21);
-this.cboFirstDownloadAmPm.TabIndex = 8;
-// 
-// cboFirstDownloadTime
-// 
-this.cboFirstDownloadTime.Location = new System.Drawing.Point(120, 144);
-this.cboFirstDownloadTime.Name = "cboFirstDownloadTime";
-this.cboFirstDownloadTime.Size = new System.Drawing.Size(56, 21);
-this.cboFirstDownloadTime.TabIndex = 7;
-this.cboFirstDownloadTime.Text = "06:00";
-// 
-// lblFirstDownload
-// 
-this.lblFirstDownload.Location = new System.Drawing.Point(16, 146);
-this.lblFirstDownload.Name = "lblFirstDownload";
-this.lblFirstDownload.Size = new System.Drawing.Size(88, 16);
-this.lblFirstDownload.TabIndex = 6;
-this.lblFirstDownload.Text = "First download:";
-// 
-// lblSecondDownload
-// 
-this.lblSecondDownload.Location = new System.Drawing.Point(16, 178);
-this.lblSecondDownload.Name = "lblSecondDownload";
-this.lblSecondDownload.Size = new System.Drawing.Size(104, 16);
-this.lblSecondDownload.TabIndex = 9;
-this.lblSecondDownload.Text = "Second download:";
-// 
-// btnCancel
-// 
-this.btnCancel.BackColor = System.Drawing.SystemColors.ControlLight;
-this.btnCancel.Location = new System.Drawing.Point(123, 240);
-this.btnCancel.Name = "btnCancel";
-this.btnCancel.Size = new System.Drawing.Size(72, 24);
-this.btnCancel.TabIndex = 13;
-this.btnCancel.Text = "&Cancel";
-this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
-// 
-// btnOK
-// 
-this.btnOK.BackColor = System.Drawing.SystemColors.ControlLight;
-this.btnOK.Location = new System.Drawing.Point(43, 240);
-this.btnOK.Name = "btnOK";
-this.btnOK.Size = new System.Drawing.Size(72, 24);
-this.btnOK.TabIndex = 12;
-this.btnOK.Text = "&OK";
-this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
-// 
-// frmOfflineOptions
-// 
-this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
-this.BackColor = System.Drawing.Color.White;
-this.ClientSize = new System.Drawing.Size(238, 291);
-this.Controls.Add(this.btnCancel);
-this.Controls.Add(this.btnOK);
-this.Controls.Add(this.lblSecondDownload);
-this.Controls.Add(this.lblFirstDownload);
-this.Controls.Add(this.cboFirstDownloadTime);
-this.Controls.Add(this.cboFirstDownloadAmPm);
-this.Controls.Add(this.optTwiceADay);
-this.Controls.Add(this.cboSecondDownloadAmPm);
-this.Controls.Add(this.cboSecondDownloadTime);
-this.Controls.Add(this.optOnceADay);
-this.Controls.Add(this.lblHours);
-this.Controls.Add(this.cboHours);
-this.Controls.Add(this.optEverySomeManyHours);
-this.Controls.Add(this.chkEnableOfflineDownloading);
-this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-this.MaximizeBox = false;
-this.MinimizeBox = false;
-this.Name = "frmOfflineOptions";
-this.ShowInTaskbar = false;
-this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
-this.Text = "Offline";
-this.Load += new System.EventHandler(this.frmOfflineOptions_Load);
-this.ResumeLayout(false);
+		private void InitializeComponent()
+		{
+			this.chkEnableOfflineDownloading = new System.Windows.Forms.CheckBox();
+			this.optEverySomeManyHours = new System.Windows.Forms.RadioButton();
+			this.cboHours = new System.Windows.Forms.ComboBox();
+			this.lblHours = new System.Windows.Forms.Label();
+			this.optOnceADay = new System.Windows.Forms.RadioButton();
+			this.cboSecondDownloadTime = new System.Windows.Forms.ComboBox();
+			this.cboSecondDownloadAmPm = new System.Windows.Forms.ComboBox();
+			this.optTwiceADay = new System.Windows.Forms.RadioButton();
+			this.cboFirstDownloadAmPm = new System.Windows.Forms.ComboBox();
+			this.cboFirstDownloadTime = new System.Windows.Forms.ComboBox();
+			this.lblFirstDownload = new System.Windows.Forms.Label();
+			this.lblSecondDownload = new System.Windows.Forms.Label();
+			this.btnCancel = new System.Windows.Forms.Button();
+			this.btnOK = new System.Windows.Forms.Button();
+			this.SuspendLayout();
+			//
+			// chkEnableOfflineDownloading
+			//
+			this.chkEnableOfflineDownloading.Location = new System.Drawing.Point(16, 16);
+			this.chkEnableOfflineDownloading.Name = "chkEnableOfflineDownloading";
+			this.chkEnableOfflineDownloading.Size = new System.Drawing.Size(200, 16);
+			this.chkEnableOfflineDownloading.TabIndex = 0;
+			this.chkEnableOfflineDownloading.Text = "Enable downloading for offline";
+			this.chkEnableOfflineDownloading.CheckedChanged += new System.EventHandler(this.chkEnableOfflineDownloading_CheckedChanged);
+			//
+			// optEverySomeManyHours
+			//
+			this.optEverySomeManyHours.Checked = true;
+			this.optEverySomeManyHours.Location = new System.Drawing.Point(16, 46);
+			this.optEverySomeManyHours.Name = "optEverySomeManyHours";
+			this.optEverySomeManyHours.Size = new System.Drawing.Size(64, 24);
+			this.optEverySomeManyHours.TabIndex = 1;
+			this.optEverySomeManyHours.TabStop = true;
+			this.optEverySomeManyHours.Text = "Every";
+			this.optEverySomeManyHours.CheckedChanged += new System.EventHandler(this.optEverySomeManyHours_CheckedChanged);
+			//
+			// cboHours
+			//
+			this.cboHours.Items.AddRange(new object[] {
+				"1",
+					"2",
+					"3",
+					"4",
+					"5",
+					"6",
+					"7",
+					"8",
+					"9",
+					"10",
+					"11",
+					"12",
+					"13",
+					"14",
+					"15",
+					"16",
+					"17",
+					"18",
+					"19",
+					"20",
+					"21",
+					"22",
+					"23",
+					"24"
+				});
+			this.cboHours.Location = new System.Drawing.Point(72, 48);
+			this.cboHours.Name = "cboHours";
+			this.cboHours.Size = new System.Drawing.Size(40, 21);
+			this.cboHours.TabIndex = 2;
+			this.cboHours.Text = "12";
+			//
+			// lblHours
+			//
+			this.lblHours.Location = new System.Drawing.Point(120, 50);
+			this.lblHours.Name = "lblHours";
+			this.lblHours.Size = new System.Drawing.Size(64, 16);
+			this.lblHours.TabIndex = 3;
+			this.lblHours.Text = "hours";
+			//
+			// optOnceADay
+			//
+			this.optOnceADay.Location = new System.Drawing.Point(16, 80);
+			this.optOnceADay.Name = "optOnceADay";
+			this.optOnceADay.Size = new System.Drawing.Size(80, 16);
+			this.optOnceADay.TabIndex = 4;
+			this.optOnceADay.Text = "Once a day";
+			this.optOnceADay.CheckedChanged += new System.EventHandler(this.optOnceADay_CheckedChanged);
+			//
+			// cboSecondDownloadTime
+			//
+			this.cboSecondDownloadTime.Location = new System.Drawing.Point(120, 176);
+			this.cboSecondDownloadTime.Name = "cboSecondDownloadTime";
+			this.cboSecondDownloadTime.Size = new System.Drawing.Size(56, 21);
+			this.cboSecondDownloadTime.TabIndex = 10;
+			this.cboSecondDownloadTime.Text = "06:00";
+			//
+			// cboSecondDownloadAmPm
+			//
+			this.cboSecondDownloadAmPm.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cboSecondDownloadAmPm.Items.AddRange(new object[] {
+				"am",
+					"pm"
+				});
+			this.cboSecondDownloadAmPm.Location = new System.Drawing.Point(184, 176);
+			this.cboSecondDownloadAmPm.Name = "cboSecondDownloadAmPm";
+			this.cboSecondDownloadAmPm.Size = new System.Drawing.Size(40, 21);
+			this.cboSecondDownloadAmPm.TabIndex = 11;
+			//
+			// optTwiceADay
+			//
+			this.optTwiceADay.Location = new System.Drawing.Point(16, 112);
+			this.optTwiceADay.Name = "optTwiceADay";
+			this.optTwiceADay.Size = new System.Drawing.Size(96, 16);
+			this.optTwiceADay.TabIndex = 5;
+			this.optTwiceADay.Text = "Twice a day";
+			this.optTwiceADay.CheckedChanged += new System.EventHandler(this.optTwiceADay_CheckedChanged);
+			//
+			// cboFirstDownloadAmPm
+			//
+			this.cboFirstDownloadAmPm.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
+			this.cboFirstDownloadAmPm.Items.AddRange(new object[] {
+				"am",
+					"pm"
+				});
+			this.cboFirstDownloadAmPm.Location = new System.Drawing.Point(184, 144);
+			this.cboFirstDownloadAmPm.Name = "cboFirstDownloadAmPm";
+			this.cboFirstDownloadAmPm.Size = new System.Drawing.Size(40, 21);
+			this.cboFirstDownloadAmPm.TabIndex = 8;
+			//
+			// cboFirstDownloadTime
+			//
+			this.cboFirstDownloadTime.Location = new System.Drawing.Point(120, 144);
+			this.cboFirstDownloadTime.Name = "cboFirstDownloadTime";
+			this.cboFirstDownloadTime.Size = new System.Drawing.Size(56, 21);
+			this.cboFirstDownloadTime.TabIndex = 7;
+			this.cboFirstDownloadTime.Text = "06:00";
+			//
+			// lblFirstDownload
+			//
+			this.lblFirstDownload.Location = new System.Drawing.Point(16, 146);
+			this.lblFirstDownload.Name = "lblFirstDownload";
+			this.lblFirstDownload.Size = new System.Drawing.Size(88, 16);
+			this.lblFirstDownload.TabIndex = 6;
+			this.lblFirstDownload.Text = "First download:";
+			//
+			// lblSecondDownload
+			//
+			this.lblSecondDownload.Location = new System.Drawing.Point(16, 178);
+			this.lblSecondDownload.Name = "lblSecondDownload";
+			this.lblSecondDownload.Size = new System.Drawing.Size(104, 16);
+			this.lblSecondDownload.TabIndex = 9;
+			this.lblSecondDownload.Text = "Second download:";
+			//
+			// btnCancel
+			//
+			this.btnCancel.BackColor = System.Drawing.SystemColors.ControlLight;
+			this.btnCancel.Location = new System.Drawing.Point(123, 240);
+			this.btnCancel.Name = "btnCancel";
+			this.btnCancel.Size = new System.Drawing.Size(72, 24);
+			this.btnCancel.TabIndex = 13;
+			this.btnCancel.Text = "&Cancel";
+			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
+			//
+			// btnOK
+			//
+			this.btnOK.BackColor = System.Drawing.SystemColors.ControlLight;
+			this.btnOK.Location = new System.Drawing.Point(43, 240);
+			this.btnOK.Name = "btnOK";
+			this.btnOK.Size = new System.Drawing.Size(72, 24);
+			this.btnOK.TabIndex = 12;
+			this.btnOK.Text = "&OK";
+			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
+			//
+			// frmOfflineOptions
+			//
+			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
+			this.BackColor = System.Drawing.Color.White;
+			this.ClientSize = new System.Drawing.Size(238, 291);
+			this.Controls.Add(this.btnCancel);
+			this.Controls.Add(this.btnOK);
+			this.Controls.Add(this.lblSecondDownload);
+			this.Controls.Add(this.lblFirstDownload);
+			this.Controls.Add(this.cboFirstDownloadTime);
+			this.Controls.Add(this.cboFirstDownloadAmPm);
+			this.Controls.Add(this.optTwiceADay);
+			this.Controls.Add(this.cboSecondDownloadAmPm);
+			this.Controls.Add(this.cboSecondDownloadTime);
+			this.Controls.Add(this.optOnceADay);
+			this.Controls.Add(this.lblHours);
+			this.Controls.Add(this.cboHours);
+			this.Controls.Add(this.optEverySomeManyHours);
+			this.Controls.Add(this.chkEnableOfflineDownloading);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
+			this.MaximizeBox = false;
+			this.MinimizeBox = false;
+			this.Name = "frmOfflineOptions";
+			this.ShowInTaskbar = false;
+			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
+			this.Text = "Offline";
+			this.Load += new System.EventHandler(this.frmOfflineOptions_Load);
+			this.ResumeLayout(false);
 
-}		
+		}
 
 		private void chkEnableOfflineDownloading_CheckedChanged(object sender, System.EventArgs e)
 		{
