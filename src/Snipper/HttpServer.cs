@@ -448,7 +448,7 @@ namespace Snipper
 			string localFilePathAndName;
 			string url;
 			string[] tok;
-			string ltok;
+			string sectionTitle;
 
 			bool download;
 
@@ -504,7 +504,7 @@ namespace Snipper
 					if (tok.Length < 2)
 						continue;
 
-					ltok = tok[0];
+					sectionTitle = tok[0];
 				
 					download = false;
 
@@ -513,7 +513,7 @@ namespace Snipper
 						case ProcessHTML.NewsProviders.CNN:
 							// A title missing from the table gives null, then -1, which matches no
 							// case, so download stays false.
-							switch (CNN.TopLevelTitles[ltok] as int? ?? -1)
+							switch (CNN.TopLevelTitles[sectionTitle] as int? ?? -1)
 							{
 								case 0:
 								case 1:
@@ -560,7 +560,7 @@ namespace Snipper
 							break;
 
 						case ProcessHTML.NewsProviders.MSNBC:
-							switch (MSNBC.TopLevelTitles[ltok] as int? ?? -1)
+							switch (MSNBC.TopLevelTitles[sectionTitle] as int? ?? -1)
 							{
 								case 0:
 								case 1:
@@ -607,7 +607,7 @@ namespace Snipper
 							break;
 
 						case ProcessHTML.NewsProviders.JPost:
-							switch (JPost.TopLevelTitles[ltok] as int? ?? -1)
+							switch (JPost.TopLevelTitles[sectionTitle] as int? ?? -1)
 							{
 								case 0:
 									download = workingConfig.DownloadJPostTopNews;

@@ -27,9 +27,9 @@ namespace Snipper
 		public void GetResource(string url, out Hashtable headers, out string httpData, out string content, out string contentType)
 		{
 			int  i, s, e;
-			string ans = "", ar = "";
-			string eld;
-			int poss;
+			string statusCode = "", request = "";
+			string statusLine;
+			int parameterStart;
 			TimeSpan ts ;
 			DateTime dt ;
 			StringBuilder sbHeaders = new StringBuilder();
@@ -75,12 +75,12 @@ namespace Snipper
 							// "Connection: Close" makes the server close the socket after the
 							// reply. That close is the only end-of-response signal the wait loop
 							// below watches for.
-							ar = "GET " + uri.PathAndQuery + " HTTP/1.1" + "\r\n" +
+							request = "GET " + uri.PathAndQuery + " HTTP/1.1" + "\r\n" +
 									"Accept: */*" + "\r\n" +
 									"Host: " + uri.Host + "\r\n" +
 									"Connection: Close" +"\r\n"+
 									"\r\n";
-							this.SendMessage(ar);
+							this.SendMessage(request);
 							dt = DateTime.Now;
 							// Waits up to 30 s for the server to close. DoEvents keeps the form
 							// responsive while receive callbacks fill hostData.
@@ -123,27 +123,27 @@ namespace Snipper
 								content = this.JoinContentChunks(content);
 							}
 							i = this.hostData.ToString().IndexOf("\r\n");
-							eld = this.hostData.ToString().Substring(0,i+2);
+							statusLine = this.hostData.ToString().Substring(0,i+2);
 							keyList = headers.Keys;
 							// transfer-encoding is left out because content is already unchunked.
 							// Order follows the Hashtable, not the server.
-							foreach (string aa in keyList)
+							foreach (string key in keyList)
 							{
-								if (aa != "transfer-encoding")
+								if (key != "transfer-encoding")
 								{
-									sbHeaders.Append(aa+":"+headers[aa]+"\r\n");
+									sbHeaders.Append(key+":"+headers[key]+"\r\n");
 								}
 							}
 							// Layout is status line, headers, blank line, body. GetURLContent and
 							// GetPicture split on the first blank line.
-							httpData = eld+sbHeaders.ToString()+"\r\n"+content ;
+							httpData = statusLine+sbHeaders.ToString()+"\r\n"+content ;
 							contentType = headers.ContainsKey("content-type") ? headers["content-type"].ToString() : "";
 
 							// Drops parameters, e.g. "text/html; charset=utf-8" gives "text/html".
-							poss = contentType.IndexOf(";");
-							if (poss > 0)
+							parameterStart = contentType.IndexOf(";");
+							if (parameterStart > 0)
 							{
-								contentType = contentType.Substring(0,poss);
+								contentType = contentType.Substring(0,parameterStart);
 							}
 							// Only content is decompressed. httpData keeps the body as received.
 							if (headers.ContainsKey("content-encoding") && headers["content-encoding"].ToString().ToLower() == "gzip")
@@ -161,14 +161,14 @@ namespace Snipper
 					// tries.
 					i = httpData.IndexOf(" ");
 					e = httpData.IndexOf(" ",i+1);
-					ans = httpData.Substring(i+1,e-i-1);
-					if (ans == "200")
+					statusCode = httpData.Substring(i+1,e-i-1);
+					if (statusCode == "200")
 					{
 						return;
 					}
 					// Only 301 and 302 change the URL for the next pass. With tries = 2, at most
 					// one redirect is followed.
-					if (ans == "301" || ans =="302")
+					if (statusCode == "301" || statusCode =="302")
 					{
 						url =new Uri(new Uri(url), headers["location"].ToString()).ToString();
 					}
@@ -306,21 +306,21 @@ namespace Snipper
 
 			try
 			{
-				string result0 = "";
+				string httpData = "";
 				int x,y;
 				string content = "";
 				Hashtable headers = null;
-				GetResource(url, out headers, out result0,out content ,out contentType);
-				if (result0.Length == 0)
+				GetResource(url, out headers, out httpData,out content ,out contentType);
+				if (httpData.Length == 0)
 				{
 					return;
 				}
-				x = result0.IndexOf("\r\n\r\n");
+				x = httpData.IndexOf("\r\n\r\n");
 				if (x < 0)
 				{
 					return ;
 				}
-				html =  result0.Substring(x + 4 );
+				html =  httpData.Substring(x + 4 );
 				y = contentType.IndexOf("/");
 				if (y > 0)
 				{
@@ -403,22 +403,22 @@ namespace Snipper
 		{
 			pictureData = "";
 			imageType = "";
-			byte[] Read;
+			byte[] buffer;
 			Hashtable headers = null;
 			Thread localWebServer = null;
-			WebRequest Req = null;
-			WebResponse Resp = null;
-			Stream ResponseStream = null; 
+			WebRequest request = null;
+			WebResponse response = null;
+			Stream responseStream = null; 
 			try
 			{
-				string imageData = "" , http02 = "";
+				string httpData = "" , contentType = "";
 				int bytesread ;
 				StringBuilder sbPicture = new StringBuilder();
 				string sValue;
-				string contStr = "";
+				string content = "";
 				int sofar = 0;
-				GetResource(url, out headers, out imageData, out contStr, out http02);
-				this.httpResponse = imageData ;
+				GetResource(url, out headers, out httpData, out content, out contentType);
+				this.httpResponse = httpData ;
 				this.localWebResponseServerStarted = false;
 				this.localWebResponseFinished = false;
 				localWebServer = new Thread(new ThreadStart(LocalWebResponseThread));
@@ -432,36 +432,36 @@ namespace Snipper
 				{
 					return;
 				}
-				Req = WebRequest.Create("http://127.0.0.1:59501");
-				Resp = Req.GetResponse();
-				ResponseStream = Resp.GetResponseStream();
+				request = WebRequest.Create("http://127.0.0.1:59501");
+				response = request.GetResponse();
+				responseStream = response.GetResponseStream();
 				// The buffer is sized to the bytes still expected, so reading stops at the content
 				// length. The local server keeps its socket open until localWebResponseFinished is
 				// set, and that happens only after this loop, so reading on to end-of-stream would
 				// block.
-				Read = new Byte[contStr.Length];
+				buffer = new Byte[content.Length];
 				while(true) 
 				{
-					bytesread = ResponseStream.Read( Read, 0, Read.Length );
+					bytesread = responseStream.Read( buffer, 0, buffer.Length );
 					if (bytesread == 0)
 					{
 						break;
 					}
-					sValue = Encoding.GetEncoding(1252).GetString(Read, 0, bytesread);
+					sValue = Encoding.GetEncoding(1252).GetString(buffer, 0, bytesread);
 					sbPicture.Append(sValue);
 					sofar += bytesread;
 					
-					if (sofar == contStr.Length)
+					if (sofar == content.Length)
 					{
 						break;
 					}
-					Read = new Byte[contStr.Length-sofar];
+					buffer = new Byte[content.Length-sofar];
 				}
 				// Lets the server thread shut down its socket.
 				localWebResponseFinished = true;
 				Application.DoEvents();
 				pictureData = sbPicture.ToString();
-				imageType = http02.Substring(6).Trim();
+				imageType = contentType.Substring(6).Trim();
 			}
 			catch (Exception ex)
 			{
@@ -474,9 +474,9 @@ namespace Snipper
 				Application.DoEvents();
 				try
 				{
-					if (Req != null)
+					if (request != null)
 					{
-						Req.Abort();
+						request.Abort();
 					}
 				}
 				catch
@@ -485,9 +485,9 @@ namespace Snipper
 				Application.DoEvents();
 				try
 				{
-					if (Resp != null)
+					if (response != null)
 					{
-						Resp.Close();
+						response.Close();
 					}
 				}
 				catch
@@ -496,9 +496,9 @@ namespace Snipper
 				Application.DoEvents();
 				try
 				{
-					if (ResponseStream != null)
+					if (responseStream != null)
 					{
-						ResponseStream.Close();
+						responseStream.Close();
 					}
 				}
 				catch
@@ -529,23 +529,22 @@ namespace Snipper
 			AsyncCallback callback = null;
 			try
 			{
-				IPAddress ipA = null;
+				IPAddress ipAddress = null;
 				if (address.ToLower().IndexOf("localhost") >= 0 || address == "127.0.0.1")
 				{
-					ipA = IPAddress.Loopback;
+					ipAddress = IPAddress.Loopback;
 				}
 				else if (IsAValidIPAddress(address))
 				{
-					ipA = IPAddress.Parse(address);
+					ipAddress = IPAddress.Parse(address);
 				}
 				else
 				{
-					IPHostEntry ipH4 = Dns.GetHostByName(address);
-					ipA = ipH4.AddressList[0];
+					IPHostEntry hostEntry = Dns.GetHostByName(address);
+					ipAddress = hostEntry.AddressList[0];
 				}
-				ep = new IPEndPoint(ipA, port);
+				ep = new IPEndPoint(ipAddress, port);
 				callback = new AsyncCallback(this.OnConnect);
-				DateTime dtq = System.DateTime.Now;
 				try
 				{
 					this.sock = null;
@@ -580,10 +579,10 @@ namespace Snipper
 			}
 		}
 		//-------------------------------------------------------------------------
-		private void OnConnect(IAsyncResult ar)
+		private void OnConnect(IAsyncResult request)
 		{
 			Socket aclient;
-			aclient = (Socket) ar.AsyncState;
+			aclient = (Socket) request.AsyncState;
 			try
 			{
 				if (aclient.Connected)
@@ -614,7 +613,7 @@ namespace Snipper
 			}
 		}
 		//-------------------------------------------------------------------------
-		private void OnRecievedData(IAsyncResult ar)
+		private void OnRecievedData(IAsyncResult request)
 		{
 			string szData = "";
 			// After close, late callbacks return without touching hostData.
@@ -623,10 +622,10 @@ namespace Snipper
 				return;
 			}
 
-			Socket sock = (Socket)ar.AsyncState;
+			Socket sock = (Socket)request.AsyncState;
 			try
 			{
-				int nBytesRec = sock.EndReceive(ar);
+				int nBytesRec = sock.EndReceive(request);
 				if (nBytesRec > 0)
 				{
 					szData = Encoding.GetEncoding(1252).GetString(receivedDataBuffer, 0, nBytesRec);

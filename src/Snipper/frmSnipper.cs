@@ -50,12 +50,12 @@ namespace Snipper
 		private System.Windows.Forms.MenuItem mnuOptionsGetWeather;
 		private System.Windows.Forms.PictureBox picWeather;
 		private System.Windows.Forms.MenuItem mnuShowWeather;
-		private System.Windows.Forms.MenuItem menuItem1;
-		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem mnuOptionsSeparator1;
+		private System.Windows.Forms.MenuItem mnuOptionsSeparator3;
 		private System.Windows.Forms.MenuItem mnuOptionsGetCNN;
 		private System.Windows.Forms.MenuItem mnuOptionsGetMSNBC;
 		private System.Windows.Forms.MenuItem mnuOptionsGetJPost;
-		private System.Windows.Forms.MenuItem menuItem6;
+		private System.Windows.Forms.MenuItem mnuOptionsSeparator2;
 		
 		private System.Threading.Thread threadOfflineDownloading = null;
 		private bool terminateDownloadThread = false;
@@ -104,14 +104,14 @@ namespace Snipper
 			this.mnuOptionsCNN = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsMSNBC = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsJPost = new System.Windows.Forms.MenuItem();
-			this.menuItem1 = new System.Windows.Forms.MenuItem();
+			this.mnuOptionsSeparator1 = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsGetCNN = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsGetMSNBC = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsGetJPost = new System.Windows.Forms.MenuItem();
-			this.menuItem6 = new System.Windows.Forms.MenuItem();
+			this.mnuOptionsSeparator2 = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsWeather = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsGetWeather = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.mnuOptionsSeparator3 = new System.Windows.Forms.MenuItem();
 			this.mnuOptionsOffline = new System.Windows.Forms.MenuItem();
 			this.mnuDownloadOfflineNow = new System.Windows.Forms.MenuItem();
 			this.mnuGoGetIt = new System.Windows.Forms.MenuItem();
@@ -147,14 +147,14 @@ namespace Snipper
 																					   this.mnuOptionsCNN,
 																					   this.mnuOptionsMSNBC,
 																					   this.mnuOptionsJPost,
-																					   this.menuItem1,
+																					   this.mnuOptionsSeparator1,
 																					   this.mnuOptionsGetCNN,
 																					   this.mnuOptionsGetMSNBC,
 																					   this.mnuOptionsGetJPost,
-																					   this.menuItem6,
+																					   this.mnuOptionsSeparator2,
 																					   this.mnuOptionsWeather,
 																					   this.mnuOptionsGetWeather,
-																					   this.menuItem2,
+																					   this.mnuOptionsSeparator3,
 																					   this.mnuOptionsOffline,
 																					   this.mnuDownloadOfflineNow});
 			this.mnuOptions.Text = "Options";
@@ -178,10 +178,10 @@ namespace Snipper
 			this.mnuOptionsJPost.Text = "Jerusalem Post...";
 			this.mnuOptionsJPost.Click += new System.EventHandler(this.mnuOptionsJPost_Click);
 			// 
-			// menuItem1
+			// mnuOptionsSeparator1
 			// 
-			this.menuItem1.Index = 3;
-			this.menuItem1.Text = "-";
+			this.mnuOptionsSeparator1.Index = 3;
+			this.mnuOptionsSeparator1.Text = "-";
 			// 
 			// mnuOptionsGetCNN
 			// 
@@ -201,10 +201,10 @@ namespace Snipper
 			this.mnuOptionsGetJPost.Text = "Get Jerusalem Post";
 			this.mnuOptionsGetJPost.Click += new System.EventHandler(this.mnuOptionsGetJPost_Click);
 			// 
-			// menuItem6
+			// mnuOptionsSeparator2
 			// 
-			this.menuItem6.Index = 7;
-			this.menuItem6.Text = "-";
+			this.mnuOptionsSeparator2.Index = 7;
+			this.mnuOptionsSeparator2.Text = "-";
 			// 
 			// mnuOptionsWeather
 			// 
@@ -218,10 +218,10 @@ namespace Snipper
 			this.mnuOptionsGetWeather.Text = "Get Weather";
 			this.mnuOptionsGetWeather.Click += new System.EventHandler(this.mnuOptionsGetWeather_Click);
 			// 
-			// menuItem2
+			// mnuOptionsSeparator3
 			// 
-			this.menuItem2.Index = 10;
-			this.menuItem2.Text = "-";
+			this.mnuOptionsSeparator3.Index = 10;
+			this.mnuOptionsSeparator3.Text = "-";
 			// 
 			// mnuOptionsOffline
 			// 
