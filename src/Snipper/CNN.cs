@@ -844,7 +844,7 @@ namespace Snipper
 		}
 		#endregion ParseHTML
 	
-		#region RemoveAttributeFromTable
+		#region RemoveAttributeFromCell
 		/// <summary>
 		/// Only tags written as "&lt;tag " with a space are matched. The loop stops at the first
 		/// such tag without the attribute. The value is skipped with name length + 3, so for width
@@ -893,7 +893,7 @@ namespace Snipper
 
 
 		}
-		#endregion RemoveAttributeFromTable
+		#endregion RemoveAttributeFromCell
 
 		#region ReplaceURLs
 		public void ReplaceURLs(ref NewsSection newsSection)

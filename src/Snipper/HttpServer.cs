@@ -31,7 +31,7 @@ namespace Snipper
 
 		#endregion
 		
-		#region public overrides
+		#region public members
  
 		//-----------------------------------------------------------------------
 		public event OnDataProcessedEvent OnDataProcessed
