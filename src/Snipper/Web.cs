@@ -579,10 +579,10 @@ namespace Snipper
 			}
 		}
 		//-------------------------------------------------------------------------
-		private void OnConnect(IAsyncResult request)
+		private void OnConnect(IAsyncResult ar)
 		{
 			Socket aclient;
-			aclient = (Socket) request.AsyncState;
+			aclient = (Socket) ar.AsyncState;
 			try
 			{
 				if (aclient.Connected)
@@ -613,7 +613,7 @@ namespace Snipper
 			}
 		}
 		//-------------------------------------------------------------------------
-		private void OnRecievedData(IAsyncResult request)
+		private void OnRecievedData(IAsyncResult ar)
 		{
 			string szData = "";
 			// After close, late callbacks return without touching hostData.
@@ -622,10 +622,10 @@ namespace Snipper
 				return;
 			}
 
-			Socket sock = (Socket)request.AsyncState;
+			Socket sock = (Socket)ar.AsyncState;
 			try
 			{
-				int nBytesRec = sock.EndReceive(request);
+				int nBytesRec = sock.EndReceive(ar);
 				if (nBytesRec > 0)
 				{
 					szData = Encoding.GetEncoding(1252).GetString(receivedDataBuffer, 0, nBytesRec);
